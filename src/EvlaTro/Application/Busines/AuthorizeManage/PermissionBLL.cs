@@ -1,0 +1,6 @@
+namespace EvlaTro.Application.Busines.AuthorizeManage
+{
+    public class PermissionBLL
+    {
+    }
+}

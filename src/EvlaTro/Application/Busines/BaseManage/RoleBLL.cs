@@ -1,0 +1,6 @@
+namespace EvlaTro.Application.Busines.BaseManage
+{
+    public class RoleBLL
+    {
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="EvlaTro.SOA.SSO.WebApiApplication" Language="C#" %>
