@@ -9,10 +9,12 @@ bash scripts/install.sh
 bash scripts/stop.sh
 mkdir -p "$RUN/nginx-tmp"
 
-# MariaDB: own data dir; schema and seed loaded again (fresh data dir) whenever db/*.sql change
+# MariaDB: own data dir; db/schema.sql, db/seed.sql, then each area's db/NN_*.sql, loaded again
+# (fresh data dir) whenever any of them changes
 SOCK=$RUN/mysql.sock
 SQL="mariadb --no-defaults --default-character-set=utf8mb4 --socket=$SOCK -uroot"
-SUM=$(cat db/schema.sql db/seed.sql 2>/dev/null | md5sum | cut -c1-32)
+DBFILES="db/schema.sql db/seed.sql $(ls db/[0-9]*.sql 2>/dev/null | sort)"
+SUM=$(cat $DBFILES 2>/dev/null | md5sum | cut -c1-32)
 [ "$(cat "$RUN/db.loaded" 2>/dev/null)" = "$SUM" ] || rm -rf "$RUN/mysql" "$RUN/db.loaded"
 if [ ! -d "$RUN/mysql/mysql" ]; then
   mariadb-install-db --no-defaults --user="$(id -un)" --datadir="$RUN/mysql" \
@@ -25,7 +27,7 @@ mariadbd --no-defaults --user="$(id -un)" --datadir="$RUN/mysql" --socket="$SOCK
 for i in $(seq 60); do $SQL -e 'select 1' > /dev/null 2>&1 && break; sleep 1; done
 $SQL -e 'select 1' > /dev/null || { tail "$RUN/mysqld.log"; exit 1; }
 if [ ! -f "$RUN/db.loaded" ]; then
-  for f in db/schema.sql db/seed.sql; do [ ! -f $f ] || $SQL < $f; done
+  for f in $DBFILES; do [ ! -f $f ] || $SQL < $f; done
   echo "$SUM" > "$RUN/db.loaded"
 fi
 

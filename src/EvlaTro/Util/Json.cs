@@ -8,7 +8,7 @@ namespace EvlaTro.Util
     /// <summary>
     /// Json 转换扩展
     /// </summary>
-    public static class Json
+    public static partial class Json
     {
         public static JObject ToJObject(this string json) => json == null ? null : JObject.Parse(json);
         public static T ToObject<T>(this string json) => json == null ? default(T) : JsonConvert.DeserializeObject<T>(json);

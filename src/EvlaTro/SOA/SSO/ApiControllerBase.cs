@@ -16,7 +16,7 @@ namespace EvlaTro.SOA.SSO
     /// <summary>
     /// 接口控制器基类：统一返回 {"code","info","data"}，令牌校验与会话缓存
     /// </summary>
-    public abstract class ApiControllerBase : ApiController
+    public abstract partial class ApiControllerBase : ApiController
     {
         protected HttpResponseMessage Success(string message) => Write(ResultType.success, message, null);
         protected HttpResponseMessage Success(string message, object data) => Write(ResultType.success, message, data);
