@@ -8,7 +8,7 @@ namespace EvlaTro.SOA.SSO.Tests;
 /// <summary>
 /// Calls the running service over HTTP; arranges in MariaDB only what the API cannot create.
 /// </summary>
-public static class Api
+public static partial class Api
 {
     public static readonly string BaseUrl = Environment.GetEnvironmentVariable("EVLATRO_BASE_URL") ?? "http://127.0.0.1:8080";
     public static readonly string PushUrl = Environment.GetEnvironmentVariable("EVLATRO_PUSH_URL") ?? "http://127.0.0.1:8089";
