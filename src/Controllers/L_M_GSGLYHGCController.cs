@@ -209,7 +209,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     // returned and the business layer is never called.
                     if (!objdr.IsEmpty())
                     {
-                        Data_Class.D_M_GSGLYHGC sourceData = Json.ToObject<Data_Class.D_M_GSGLYHGC>(objdr.ToString());
+                        Data_Class.D_M_GSGLYHGC sourceData = Util.Json.ToObject<Data_Class.D_M_GSGLYHGC>(objdr.ToString());
 
                         // The current theme goes along as a string, separate from the entity.
                         L_M_GSGLYHGC.UpdateGsglyhgc(sourceData, objTheme.ToString());

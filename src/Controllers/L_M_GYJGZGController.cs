@@ -133,7 +133,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     {
                         // All rows go to the business layer in one call, in the order the caller
                         // sent them.
-                        List<Data_Class.D_M_GYJGZG> sourceChildData = Json.ToList<Data_Class.D_M_GYJGZG>(objChildEntitys.ToString());
+                        List<Data_Class.D_M_GYJGZG> sourceChildData = Util.Json.ToList<Data_Class.D_M_GYJGZG>(objChildEntitys.ToString());
 
                         GYJGZGbll.Update(sourceChildData, objTheme.ToString());
                         return Success("操作成功。");

@@ -139,7 +139,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     {
                         // The controller never checks id. Whether an empty-id row is inserted or
                         // updated is decided in the business layer.
-                        List<Data_Class.D_M_PTGLJSZK> sourceChildData = Json.ToList<Data_Class.D_M_PTGLJSZK>(objChildEntitys.ToString());
+                        List<Data_Class.D_M_PTGLJSZK> sourceChildData = Util.Json.ToList<Data_Class.D_M_PTGLJSZK>(objChildEntitys.ToString());
 
                         L_M_PTGLJSZK_BLL.Update(sourceChildData, objTheme.ToString());
                         return Success("操作成功。");

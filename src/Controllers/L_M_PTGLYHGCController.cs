@@ -133,7 +133,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     {
                         // All rows are handed over together with the theme string. The business
                         // layer decides per row what to write.
-                        List<Data_Class.D_M_PTGLYHGC> sourceChildData = Json.ToList<Data_Class.D_M_PTGLYHGC>(objChildEntitys.ToString());
+                        List<Data_Class.D_M_PTGLYHGC> sourceChildData = Util.Json.ToList<Data_Class.D_M_PTGLYHGC>(objChildEntitys.ToString());
 
                         L_M_PTGLYHGC_BLL.Update(sourceChildData, objTheme.ToString());
                         return Success("操作成功。");

@@ -126,7 +126,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     // An empty strEntity gives a parameter error and nothing is deleted.
                     if (!objdr.IsEmpty())
                     {
-                        Data_Class.D_M_PTGSGXGLFWSSMX sourceData = Json.ToObject<Data_Class.D_M_PTGSGXGLFWSSMX>(objdr.ToString());
+                        Data_Class.D_M_PTGSGXGLFWSSMX sourceData = Util.Json.ToObject<Data_Class.D_M_PTGSGXGLFWSSMX>(objdr.ToString());
 
                         // The whole entity is passed to the delete, so the business layer chooses
                         // which of its fields identify the row.
@@ -186,7 +186,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     // Without strEntity a parameter error is returned and nothing is saved.
                     if (!objdr.IsEmpty())
                     {
-                        Data_Class.D_M_PTGSGXGLFWSSMX sourceData = Json.ToObject<Data_Class.D_M_PTGSGXGLFWSSMX>(objdr.ToString());
+                        Data_Class.D_M_PTGSGXGLFWSSMX sourceData = Util.Json.ToObject<Data_Class.D_M_PTGSGXGLFWSSMX>(objdr.ToString());
 
                         // The controller makes the same call for new and existing rows. Choosing
                         // between adding and changing happens in the business layer.

@@ -177,7 +177,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     // An empty strEntity gives a parameter error and no update is made.
                     if (!objdr.IsEmpty())
                     {
-                        Data_Class.D_M_PTGXYHGC sourceData = Json.ToObject<Data_Class.D_M_PTGXYHGC>(objdr.ToString());
+                        Data_Class.D_M_PTGXYHGC sourceData = Util.Json.ToObject<Data_Class.D_M_PTGXYHGC>(objdr.ToString());
 
                         // The theme is passed as text beside the entity. Calling ToString on it
                         // requires theme to be present in the body.

@@ -134,7 +134,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     {
                         // All rows go to the business layer in a single call, together with the
                         // theme string.
-                        List<Data_Class.D_M_ZHSSHJTQK> sourceChildData = Json.ToList<Data_Class.D_M_ZHSSHJTQK>(objChildEntitys.ToString());
+                        List<Data_Class.D_M_ZHSSHJTQK> sourceChildData = Util.Json.ToList<Data_Class.D_M_ZHSSHJTQK>(objChildEntitys.ToString());
                         L_M_ZHSSHJTQK_BLL.Update(sourceChildData, objTheme.ToString());
                         return Success("操作成功。");
                     }

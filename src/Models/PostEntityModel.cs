@@ -109,6 +109,7 @@ namespace EvlaTro.SOA.SSO.Models
         /// typed list.
         /// </summary>
         public string strChildEntitys { get; set; }
+        public string strEntity { get; set; }
     }
 
     /// <summary>
@@ -190,6 +191,17 @@ namespace EvlaTro.SOA.SSO.Models
         public string macadd { get; set; }
         public string theme { get; set; }
         public string strChildEntitys { get; set; }
+    }
+
+    /// <summary>
+    /// 普通管理施工、协助管理，服务、设施和资产管理明细
+    /// </summary>
+    public class L_M_PTGSGXGLFWSSMX : BaseEntity
+    {
+        public string token { get; set; }
+        public string macadd { get; set; }
+        public string theme { get; set; }
+        public string strEntity { get; set; }
     }
 
     /// <summary>
