@@ -167,8 +167,7 @@ namespace EvlaTro.SOA.SSO.Models
         internal RoleEntity QueryJsonToRoleEntity(string queryJson)
         {
             JObject jo = JObject.Parse(queryJson);
-            RoleEntity roleEntity = new RoleEntity();
-            // Only RoleId is read.
+            RoleEntity roleEntity = jo.ToObject<RoleEntity>();
             object roleId = jo["RoleId"];
             if (!roleId.IsEmpty())
             {

@@ -40,6 +40,15 @@ namespace EvlaTro.SOA.SSO.Models
     }
 
     /// <summary>
+    /// 角色
+    /// </summary>
+    public class Role : RoleEntity
+    {
+        public string token { get; set; }
+        public string macadd { get; set; }
+    }
+
+    /// <summary>
     /// FDMS-隐患排查
     /// </summary>
     public class HD : HDEntity

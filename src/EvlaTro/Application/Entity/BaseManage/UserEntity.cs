@@ -18,5 +18,19 @@ namespace EvlaTro.Application.Entity.BaseManage
     public class RoleEntity
     {
         public string RoleId { get; set; }
+        public string OrganizeId { get; set; }
+        public int? Category { get; set; }
+        public string EnCode { get; set; }
+        public string FullName { get; set; }
+        public int? EnabledMark { get; set; }
+        public int? SortCode { get; set; }
+        public string Description { get; set; }
+        public string DataAuthorize { get; set; }
+        public System.DateTime? CreateDate { get; set; }
+        public string CreateUserId { get; set; }
+        public string CreateUserName { get; set; }
+        public System.DateTime? ModifyDate { get; set; }
+        public string ModifyUserId { get; set; }
+        public string ModifyUserName { get; set; }
     }
 }

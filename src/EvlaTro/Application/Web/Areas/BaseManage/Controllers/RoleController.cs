@@ -8,6 +8,8 @@ using EvlaTro.Application.Cache;
 using EvlaTro.Application.Entity.BaseManage;
 using EvlaTro.SOA.SSO;
 using EvlaTro.Util;
+using EvlaTro.Util.Extension;
+using EvlaTro.Util.WebControl;
 using EvlaTro.SOA.SSO.Models;
 using Newtonsoft.Json.Linq;
 

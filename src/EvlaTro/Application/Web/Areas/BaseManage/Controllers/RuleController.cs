@@ -503,7 +503,7 @@ namespace EvlaTro.Application.Web.Areas.BaseManage.Controllers
                 HttpResponseMessage responseMsg = CheckQueryParams(queryJson);
                 if (responseMsg.IsEmpty())
                 {
-                    M_P_V_Rule_Master returnValue = ruleBLL.SelectAllMasterByLoginName(queryJson);
+                    IEnumerable<M_P_V_Rule_Master> returnValue = ruleBLL.SelectAllMasterByLoginName(queryJson);
                     return Success("请求成功！", returnValue);
                 }
                 return responseMsg;
