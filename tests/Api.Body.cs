@@ -1,5 +1,4 @@
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -7,13 +6,18 @@ namespace EvlaTro.SOA.SSO.Tests;
 
 public static partial class Api
 {
-    /// <summary>POSTs body as JSON (a model bound from the request body); returns the parsed reply.</summary>
-    public static JObject Post(string controllerAction, object body)
+    /// <summary>POST with queryJson in the URL (none when query is null) and the given body (JSON text or multipart).</summary>
+    public static JObject PostBody(string controllerAction, object query, HttpContent body)
     {
-        var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-        var response = client.PostAsync(BaseUrl + "/api/" + controllerAction, content).Result;
+        string url = BaseUrl + "/api/" + controllerAction + (query == null ? "" : "?queryJson=" + Uri.EscapeDataString(JsonConvert.SerializeObject(query)));
+        var response = client.Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = body });
         string text = response.Content.ReadAsStringAsync().Result;
-        Assert.True(response.IsSuccessStatusCode, controllerAction + " -> " + (int)response.StatusCode + " " + text);
+        Assert.True(response.IsSuccessStatusCode, url + " -> " + (int)response.StatusCode + " " + text);
         return JObject.Parse(text);
     }
+
+    public static StringContent JsonBody(object body) => new StringContent(JsonConvert.SerializeObject(body), System.Text.Encoding.UTF8, "application/json");
+
+    /// <summary>POSTs body as JSON (a model bound from the request body); returns the parsed reply.</summary>
+    public static JObject Post(string controllerAction, object body) => PostBody(controllerAction, null, JsonBody(body));
 }
