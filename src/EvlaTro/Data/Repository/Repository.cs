@@ -67,6 +67,16 @@ namespace EvlaTro.Data.Repository
         public T FindEntity(string sql, object param) => FindList(sql, param).FirstOrDefault();
 
         /// <summary>
+        /// 查询结果作 DataTable，列即所选列
+        /// </summary>
+        public DataTable FindTable(string sql, object param = null)
+        {
+            var table = new DataTable();
+            using (var db = Open()) using (var reader = db.ExecuteReader(SqlRewrite.ToMySql(sql), param)) table.Load(reader);
+            return table;
+        }
+
+        /// <summary>
         /// 插入实体中有值的属性
         /// </summary>
         public int Insert(T entity)
