@@ -25,6 +25,8 @@ namespace EvlaTro.Data.Repository
         private readonly string connectionString;
         private static string TableName => typeof(T).Name;
 
+        static Repository() => GuidTypeHandler.EnsureRegistered();
+
         public Repository(string connString)
         {
             var setting = ConfigurationManager.ConnectionStrings[connString];

@@ -1,0 +1,4 @@
+// Namespaces InspectionController imports that hold no type of their own yet
+namespace EvlaTro.Application.Busines.TableStructure { }
+namespace EvlaTro.Application.Entity.LogManage { }
+namespace EvlaTro.Application.Service.BasisManage { }
