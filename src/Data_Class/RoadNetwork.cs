@@ -14,6 +14,9 @@ namespace Data_Class
         public string Lmlx { get; set; }
         public string Xzqh { get; set; }
         public string Gydw { get; set; }
+        public string Tjdw { get; set; }
+        public int? Nd { get; set; }
+        public string Pzlx { get; set; }
         public decimal? Qdzh { get; set; }
         public decimal? Zdzh { get; set; }
         public decimal? Lc { get; set; }

@@ -81,8 +81,7 @@ namespace EvlaTro.SOA.SSO.Models
         internal HDEntity QueryJsonToHDEntity(string queryJson)
         {
             JObject jo = JObject.Parse(queryJson);
-            HDEntity hDEntity = new HDEntity();
-            // Only Form_id is read. Every other field keeps its default.
+            HDEntity hDEntity = jo.ToObject<HDEntity>();
             object form_id = jo["Form_id"];
             if (!form_id.IsEmpty())
             {
@@ -116,8 +115,7 @@ namespace EvlaTro.SOA.SSO.Models
         internal LDEntity QueryJsonToLDEntity(string queryJson)
         {
             JObject jo = JObject.Parse(queryJson);
-            LDEntity lDEntity = new LDEntity();
-            // The same single Form_id key is used as in the HD parser.
+            LDEntity lDEntity = jo.ToObject<LDEntity>();
             object form_id = jo["Form_id"];
             if (!form_id.IsEmpty())
             {
@@ -150,8 +148,7 @@ namespace EvlaTro.SOA.SSO.Models
         internal DKEntity QueryJsonToDKEntity(string queryJson)
         {
             JObject jo = JObject.Parse(queryJson);
-            DKEntity dKEntity = new DKEntity();
-            // Only Form_id is read, as in the other form parsers.
+            DKEntity dKEntity = jo.ToObject<DKEntity>();
             object form_id = jo["Form_id"];
             if (!form_id.IsEmpty())
             {

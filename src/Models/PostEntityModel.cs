@@ -60,12 +60,8 @@ namespace EvlaTro.SOA.SSO.Models
     /// <summary>
     /// FDMS-冷媒充装
     /// </summary>
-    public class LD : HDEntity
+    public class LD : LDEntity
     {
-        /// <summary>
-        /// LD takes its fields from HDEntity. The query parser for this form still returns an
-        /// LDEntity.
-        /// </summary>
         public string token { get; set; }
         public string macadd { get; set; }
     }
@@ -87,11 +83,8 @@ namespace EvlaTro.SOA.SSO.Models
     /// <summary>
     /// FDMS-单位信息
     /// </summary>
-    public class DK : HDEntity
+    public class DK : DKEntity
     {
-        /// <summary>
-        /// DK takes its fields from HDEntity. Its query parser returns a DKEntity.
-        /// </summary>
         public string token { get; set; }
         public string macadd { get; set; }
     }
