@@ -28,7 +28,7 @@ public class TreeViewTests
         string Road(string wz, string lxbm, string xzdj, string jsdj, string lmlx, string xzqh, string gydw, decimal qd, decimal zd)
         {
             string guid = Guid.NewGuid().ToString();
-            Api.Scalar("insert into T_Road values (@guid, @lxbm, @wz, '测试路', @xzdj, @jsdj, @lmlx, @xzqh, @gydw, @qd, @zd, @lc)",
+            Api.Scalar("insert into T_Road (Guid, Lxbm, Wzlxbm, Lxmc, Xzdj, Jsdj, Lmlx, Xzqh, Gydw, Qdzh, Zdzh, Lc) values (@guid, @lxbm, @wz, '测试路', @xzdj, @jsdj, @lmlx, @xzqh, @gydw, @qd, @zd, @lc)",
                 new { guid, lxbm, wz, xzdj, jsdj, lmlx, xzqh, gydw, qd, zd, lc = zd - qd });
             return guid;
         }
@@ -39,7 +39,8 @@ public class TreeViewTests
         string Facility(string table, string wz, string lxbm, string xzdj, string xzqh, string gydw)
         {
             string guid = Guid.NewGuid().ToString();
-            Api.Scalar("insert into " + table + " values (@guid, 'B1', concat('设施', @guid), 1.5, @lxbm, @wz, '测试路', @xzdj, @xzqh, @gydw)", new { guid, lxbm, wz, xzdj, xzqh, gydw });
+            string code = table switch { "T_Bridge" => "Ql", "T_Culvert" => "Hd", "T_Tunnel" => "Sd", _ => "Dk" };
+            Api.Scalar("insert into " + table + " (Guid, " + code + "bm, " + code + "mc, Zxzh, Lxbm, Wzlxbm, Lxmc, Xzdj, Xzqh, Gydw) values (@guid, 'B1', concat('设施', @guid), 1.5, @lxbm, @wz, '测试路', @xzdj, @xzqh, @gydw)", new { guid, lxbm, wz, xzdj, xzqh, gydw });
             return guid;
         }
         n.Ql = Facility("T_Bridge", n.GA, "G9", "G", n.K11, n.U5a);
