@@ -80,11 +80,32 @@ namespace EvlaTro.Data.Repository
         /// </summary>
         public int Update(T entity, string keyName)
         {
-            var names = typeof(T).GetProperties().Where(p => p.CanWrite && p.Name != keyName && p.GetValue(entity) != null).Select(p => p.Name);
+            var names = typeof(T).GetProperties().Where(p => p.CanWrite && p.Name != keyName && p.GetValue(entity) != null).Select(p => p.Name).ToList();
+            if (names.Count == 0) return 0;
             return ExecuteBySql("update " + TableName + " set " + string.Join(", ", names.Select(n => n + " = @" + n)) + " where " + keyName + " = @" + keyName, entity);
         }
 
         public int Delete(string keyName, object keyValue) => ExecuteBySql("delete from " + TableName + " where " + keyName + " = @keyValue", new { keyValue });
+
+        /// <summary>
+        /// 查询为 DataTable（列名即结果列名）
+        /// </summary>
+        public DataTable FindTable(string sql, object param = null)
+        {
+            using (var db = Open())
+            using (var reader = db.ExecuteReader(SqlRewrite.ToMySql(sql), param))
+            {
+                var table = new DataTable();
+                for (int i = 0; i < reader.FieldCount; i++) table.Columns.Add(reader.GetName(i), reader.GetFieldType(i));
+                while (reader.Read())
+                {
+                    var values = new object[reader.FieldCount];
+                    reader.GetValues(values);
+                    table.Rows.Add(values);
+                }
+                return table;
+            }
+        }
 
         public int ExecuteBySql(string sql, object param = null)
         {

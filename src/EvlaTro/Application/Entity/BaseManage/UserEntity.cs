@@ -10,6 +10,13 @@ namespace EvlaTro.Application.Entity.BaseManage
         public string RealName { get; set; }
         public string Password { get; set; }
         public string Signature { get; set; }
+        public string HeadIcon { get; set; }
+        public string OrganizeId { get; set; }
+        public string DepartmentId { get; set; }
+        public string RoleId { get; set; }
+        public string DutyId { get; set; }
+        public string PostId { get; set; }
+        public int? State { get; set; }
     }
 
     /// <summary>

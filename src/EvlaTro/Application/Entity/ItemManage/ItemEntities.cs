@@ -23,6 +23,7 @@ namespace EvlaTro.Application.Entity.ItemManage
     public class MenuManageEntity
     {
         public string MenuManage_id { get; set; }
+        public string RoleId { get; set; }
     }
 }
 
