@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using EvlaTro.Application.Code;
@@ -73,7 +74,7 @@ namespace EvlaTro.SOA.SSO.Controllers
         [HandlerAuthorize(PermissionMode.Enforce)]
         public void DownloadFile(string filepath)
         {
-            string fullpath = string.Empty;
+            string fullpath = HttpContext.Current.Server.MapPath(filepath);
             if (FileDownHelper.FileExists(fullpath))
             {
                 FileDownHelper.DownLoadold(fullpath, "");

@@ -45,6 +45,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
                     files[0].SaveAs(fullPath);
                     var UserEntity = new UserEntity();
+                    UserEntity.UserId = userId;
                     UserEntity.HeadIcon = virtualPath;
                     userBLL.SaveForm(UserEntity.UserId, UserEntity);
                     return Success("上传成功。", virtualPath);

@@ -16,6 +16,7 @@ namespace EvlaTro.Application.Code
         public string Dqbh { get; set; }
         public string Password { get; set; }
         public string Secretkey { get; set; }
+        public string ObjectId { get; set; }
     }
 
     public class OperatorProvider

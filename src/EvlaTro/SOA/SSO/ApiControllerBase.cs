@@ -4,6 +4,7 @@ using System.Text;
 using System.Web;
 using System.Web.Http;
 using Newtonsoft.Json.Linq;
+using EvlaTro.Application.Busines.AuthorizeManage;
 using EvlaTro.Application.Code;
 using EvlaTro.Application.Entity.BaseManage;
 using EvlaTro.Cache.Factory;
@@ -72,11 +73,11 @@ namespace EvlaTro.SOA.SSO
         }
 
         /// <summary>
-        /// 数据权限：当前操作员（OperatorProvider 读取）
+        /// 数据权限：当前操作员（OperatorProvider 读取），ObjectId 为其所属部门、角色等
         /// </summary>
         protected void SetAuthorizeData(string token, M_P_V_Rule_Master user)
         {
-            CacheFactory.Cache().WriteCache(new Operator { UserId = user.MasterId, Account = user.LoginName, CompanyId = user.Dept, Dqbh = user.Dqbh, Password = user.PassWord, Secretkey = DESEncrypt.DefaultKey }, token + "DataAuthorize");
+            CacheFactory.Cache().WriteCache(new Operator { UserId = user.MasterId, Account = user.LoginName, CompanyId = user.Dept, Dqbh = user.Dqbh, Password = user.PassWord, Secretkey = DESEncrypt.DefaultKey, ObjectId = new PermissionBLL().GetObjectStr(user.MasterId) }, token + "DataAuthorize");
         }
     }
 }
