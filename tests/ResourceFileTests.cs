@@ -7,7 +7,7 @@ public class ResourceFileTests
 {
     private const string C = "MyResourceFile/";
 
-    private static JObject Post(string action, object uriParams, object body = null) => Api.Call(HttpMethod.Post, C + action, uriParams, body, ajax: true);
+    private static JObject Post(string action, object uriParams, object body = null) => Api.Ajax(HttpMethod.Post, C + action, uriParams, body);
     private static JArray List(string action, object query) => (JArray)Api.Get(C + action, query)["data"];
     private static string[] Names(JArray rows) => rows.Select(r => (string)r["FileName"]).ToArray();
 
@@ -41,8 +41,8 @@ public class ResourceFileTests
         Assert.Equal("审核:0", row["ActivityName"] + ":" + row["IsFinish"]);
 
         Assert.Equal("操作成功。", (string)Post("SaveMoveForm", new { keyValue = image, moveFolderId = folder, fileType = "file" })["info"]);
-        Assert.Equal(folder, (string)Api.Call(HttpMethod.Get, C + "GetFileFormJson", new { keyValue = image })["data"]["FolderId"]);
-        Assert.Equal("资料", (string)Api.Call(HttpMethod.Get, C + "GetFolderFormJson", new { keyValue = folder })["data"]["FolderName"]);
+        Assert.Equal(folder, (string)Api.Ajax(HttpMethod.Get, C + "GetFileFormJson", new { keyValue = image })["data"]["FolderId"]);
+        Assert.Equal("资料", (string)Api.Ajax(HttpMethod.Get, C + "GetFolderFormJson", new { keyValue = folder })["data"]["FolderName"]);
         Assert.Equal(new[] { "资料" }, Names(List("GetListJson", new { token })));
     }
 
@@ -78,7 +78,7 @@ public class ResourceFileTests
         Assert.Equal("删除成功。", (string)Post("ThoroughRemoveForm", new { keyValue = image, fileType = "file" })["info"]);
         Assert.Empty(List("GetRecycledListJson", new { token }));
         Assert.Equal(new[] { "资料" }, Names(List("GetListJson", new { token })));
-        Assert.Equal(JTokenType.Null, Api.Call(HttpMethod.Get, C + "GetFileFormJson", new { keyValue = image })["data"].Type);
+        Assert.Equal(JTokenType.Null, Api.Ajax(HttpMethod.Get, C + "GetFileFormJson", new { keyValue = image })["data"].Type);
 
         Assert.Equal("参数错误！", (string)Post("RemoveForm", null, new { token, FileType = "file" })["info"]);
     }
