@@ -1,4 +1,4 @@
+// 过滤器命名空间（控制器引用；过滤器特性见 EvlaTro.SOA.SSO）
 namespace EvlaTro.SOA.SSO.Filter
 {
-    // 过滤器命名空间（控制器引用；筛选特性见 EvlaTro.SOA.SSO.AjaxOnlyAttribute）
 }
