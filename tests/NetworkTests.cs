@@ -164,15 +164,61 @@ public class NetworkTests
         Assert.Equal("一", (string)Data(controller + "/GetListJson", new JObject { [codeColumn] = code }, false)[nameColumn]);
         if (controller != "Road")
         {
-            var page = Api.Call(HttpMethod.Get, controller + "/GetPageListJson", new { queryJson = "{\"" + codeColumn + "\":\"" + code + "\"}", rows = 10, page = 1 })["data"];
+            var page = Api.Ajax(HttpMethod.Get, controller + "/GetPageListJson", new { queryJson = "{\"" + codeColumn + "\":\"" + code + "\"}", rows = 10, page = 1 })["data"];
             Assert.Equal(1, (int)page["records"]);
             Assert.Equal(id, (string)page["rows"][0]["Form_id"]);
         }
         Api.Post(controller + "/SaveForm", new JObject { ["token"] = net.Value.Token, ["Form_id"] = id, [nameColumn] = "二" });
-        var read = Api.Call(HttpMethod.Get, controller + "/GetFormJson", new { keyValue = id })["data"];
+        var read = Api.Ajax(HttpMethod.Get, controller + "/GetFormJson", new { keyValue = id })["data"];
         Assert.Equal(new[] { code, "二", "Y1" }, new[] { (string)read[codeColumn], (string)read[nameColumn], (string)read["Lxbm"] });
-        Assert.Equal("删除成功。", (string)Api.Call(HttpMethod.Post, controller + "/RemoveForm", new { keyValue = id })["info"]);
-        Assert.Equal(JTokenType.Null, Api.Call(HttpMethod.Get, controller + "/GetFormJson", new { keyValue = id })["data"].Type);
+        Assert.Equal("删除成功。", (string)Api.Ajax(HttpMethod.Post, controller + "/RemoveForm", new { keyValue = id })["info"]);
+        Assert.Equal(JTokenType.Null, Api.Ajax(HttpMethod.Get, controller + "/GetFormJson", new { keyValue = id })["data"].Type);
+    }
+
+    [Fact]
+    public void Gateway_unit_and_region_statistics_answer_without_a_token_and_without_shares()
+    {
+        var n = net.Value;
+        var q = new { Dqbh = n.P };
+        var ql = Assert.Single(Api.Get("Gateway/GetQlSumList", q)["data"]);
+        Assert.Equal(3, (int)ql["zjz"]);
+        Assert.Null(ql["gdzzb"]);
+        Assert.Equal(new[] { n.T3a + ":zjz=2", n.T3b + ":zjz=1" }, Rows(Api.Get("Gateway/GetQl_TJDW_SumList", q)["data"], "Tjdw", "zjz"));
+        Assert.Equal(new[] { n.K1 + ":zjz=2", n.K2 + ":zjz=1" }, Rows(Api.Get("Gateway/GetQl_XZQH_SumList", q)["data"], "Xzqh", "zjz"));
+        var ld = Api.Get("Gateway/GetLd_TJDW_SumList", q)["data"];
+        Assert.Equal(new[] { n.T2 + ":ldlc=2", n.T3a + ":ldlc=16", n.T3b + ":ldlc=4" }, Rows(ld, "Tjdw", "ldlc"));
+        Assert.Null(ld[0]["zb"]);
+        Assert.Equal(new[] { n.K1 + ":ldlc=16", n.K2 + ":ldlc=6" }, Rows(Api.Get("Gateway/GetLD_XZQH_SumList", q)["data"], "Xzqh", "ldlc"));
+    }
+
+    [Fact]
+    public void Gateway_charts_count_projects_processes_and_users()
+    {
+        string kind = "t" + Guid.NewGuid().ToString("N").Substring(0, 12), top = Guid.NewGuid().ToString();
+        foreach (var (id, wcrq, jhtz) in new[] { (top, (DateTime?)null, 99999999999999.99m), (Guid.NewGuid().ToString(), DateTime.Today, 99999999999999.99m), (Guid.NewGuid().ToString(), null, 1m) })
+            Api.Scalar("insert into ProjEntity (ProjId, ProjType, ProjName, Jhtz, Wcrq) values (@id, @kind, @kind, @jhtz, @wcrq)", new { id, kind, jhtz, wcrq });
+        foreach (int finished in new[] { 0, 1 }) Api.Scalar("insert into WFProcessInstanceEntity (ProcessId, KeyValue, IsFinish) values (uuid(), @kind, @finished)", new { kind, finished });
+        string org = kind;
+        Api.Scalar("insert into OrganizeEntity (OrganizeId, FullName) values (@org, @org)", new { org });
+        foreach (int i in new[] { 1, 2 }) Api.Scalar("insert into UserEntity (UserId, Account, RealName, OrganizeId) values (uuid(), @org, @org, @org)", new { org });
+        try
+        {
+            var q = new { token = net.Value.Token };
+            var chart = Api.Get("Gateway/GetProjectManageChart", q)["data"];
+            var mine = Assert.Single(chart["dtsummary"], r => (string)r["ProjType"] == kind);
+            Assert.Equal(new[] { 3, 1, 2 }, new[] { (int)mine["Xmsl"], (int)mine["Wgsl"], (int)mine["Wwgsl"] });
+            Assert.Contains(chart["dtTop3"], r => (string)r["ProjId"] == top);
+            Assert.InRange(chart["dtTop3"].Count(), 1, 3);
+            Assert.All(chart["dtTop3"], r => Assert.Equal(JTokenType.Null, r["Wcrq"].Type));
+            var process = Assert.Single(Api.Get("Gateway/GetPreProcessNum", q)["data"]);
+            Assert.True((int)process["Wjs"] >= 1 && (int)process["Yjs"] >= 1);
+            Assert.Equal((int)process["Zs"], (int)process["Wjs"] + (int)process["Yjs"]);
+            var users = Api.Get("Gateway/GetUserNum", q)["data"];
+            Assert.True((int)users["dtlist"][0]["UserNum"] >= 2);
+            Assert.Equal(2, (int)users["organizelist"].Single(r => (string)r["OrganizeId"] == org)["UserNum"]);
+            Assert.Equal(-3, (int)Api.Get("Gateway/GetUserNum", new { token = "none" })["code"]);
+        }
+        finally { Api.Scalar("delete from ProjEntity where ProjType = @kind", new { kind }); }
     }
 
     [Fact]
