@@ -28,8 +28,12 @@ public class NetworkTests
             Api.Scalar("insert into T_Road (Guid, Lxbm, Wzlxbm, Xzdj, Jsdj, Lmlx, Xzqh, Gydw, Tjdw, Qdzh, Zdzh, Lc, Nd) values (uuid(), @lxbm, @lxbm, @xzdj, @jsdj, @lmlx, @xzqh, @gydw, @tjdw, 0, @lc, @lc, @nd)",
                 new { lxbm = xzdj + p, xzdj, jsdj, lmlx, xzqh, gydw, tjdw, lc, nd });
         foreach (var (xzdj, synx, pddj, kjfl, xzqh, gydw, tjdw) in new[] { ("G", "1", "1", "1", n.K1, n.G1, n.T3a), ("G", "2", "4", "2", n.K1, n.G2, n.T3a), ("X", "3", "5", "4", n.K2, n.G2, n.T3b) })
-            Api.Scalar("insert into T_Bridge (Guid, Qlbm, Xzdj, Synx, Pddj, Kjfl, Xzqh, Gydw, Tjdw) values (uuid(), @p, @xzdj, @synx, @pddj, @kjfl, @xzqh, @gydw, @tjdw)",
-                new { p, xzdj, synx, pddj, kjfl, xzqh, gydw, tjdw });
+        {
+            string guid = Guid.NewGuid().ToString();
+            Api.Scalar("insert into T_Bridge (Guid, Qlbm, Xzdj, Synx, Kjfl, Xzqh, Gydw, Tjdw) values (@guid, @p, @xzdj, @synx, @kjfl, @xzqh, @gydw, @tjdw)",
+                new { guid, p, xzdj, synx, kjfl, xzqh, gydw, tjdw });
+            Api.Scalar("insert into T_BridgeEvaluate values (@guid, @pddj)", new { guid, pddj });
+        }
         n.Token = Api.NewSession().token;
         return n;
     });
@@ -143,9 +147,9 @@ public class NetworkTests
     public void Bridges_and_tunnels_are_saved_from_strEntity_and_listed()
     {
         string code = Guid.NewGuid().ToString("N");
-        var saved = Api.Post("QL/SaveItemQl", new { token = net.Value.Token, strEntity = JsonConvert.SerializeObject(new { Qlbm = code, Qlmc = "新桥", Pddj = "5" }) });
+        var saved = Api.Post("QL/SaveItemQl", new { token = net.Value.Token, strEntity = JsonConvert.SerializeObject(new { Qlbm = code, Qlmc = "新桥", Kjfl = "3" }) });
         Assert.Equal("操作成功。", (string)saved["info"]);
-        Assert.Equal("5", (string)Assert.Single(Data("QL/GetItemQl", new { Qlbm = code }, false))["Pddj"]);
+        Assert.Equal("3", (string)Assert.Single(Data("QL/GetItemQl", new { Qlbm = code }, false))["Kjfl"]);
         Api.Post("SD/SaveItemSD", new { token = net.Value.Token, strEntity = JsonConvert.SerializeObject(new { Sdbm = code, Sdmc = "新隧" }) });
         Assert.Equal("新隧", (string)Assert.Single(Data("SD/GetItemSD", new { Sdbm = code }, false))["Sdmc"]);
         Assert.Equal(-3, (int)Api.Post("QL/SaveItemQl", new { token = "none", strEntity = "{}" })["code"]);

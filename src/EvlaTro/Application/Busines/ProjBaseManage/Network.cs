@@ -8,13 +8,13 @@ using EvlaTro.Util;
 namespace EvlaTro.Application.Busines.ProjBaseManage
 {
     /// <summary>
-    /// 路网统计：a 为基础表（T_Road 路段 / T_Bridge 桥梁），x 其区县的市、省（D_V_XZQH_PATH），g 管养单位，t 统计单位，
+    /// 路网统计：a 为基础表（T_Road 路段 / T_Bridge 桥梁，e 其评定），x 其区县的市、省（D_V_XZQH_PATH），g 管养单位，t 统计单位，
     /// 路段另有 j 技术等级、l 路面类型、d 行政等级；queryJson 的 theme 选库，Dqbh（任一级行政区划）限定范围，Nd（年度）限定路段
     /// </summary>
     internal static class Network
     {
         internal const string Road = "T_Road a left join D_C_JSDJ j on j.Jsdj = a.Jsdj left join D_C_LMLX l on l.Lmlx = a.Lmlx left join D_C_LXXZDJ d on d.Lxxzdj = a.Xzdj";
-        internal const string Bridge = "T_Bridge a";
+        internal const string Bridge = "T_Bridge a left join T_BridgeEvaluate e on e.Guid = a.Guid";
 
         /// <summary>
         /// column 取各值的行数（sum 为 null）或 sum 之和，pairs 为“值, 列名”对
@@ -57,8 +57,8 @@ namespace EvlaTro.Application.Busines.ProjBaseManage
         private static readonly string Counts = string.Join(", ", "count(*) zjz",
             Network.Split("a.Xzdj", null, "G", "gdz", "S", "sdz", "X", "xdz", "Y", "ydz", "Z", "zdz", "C", "cdz"),
             Network.Split("a.Synx", null, "1", "yjz", "2", "byjz", "3", "lsz"),
-            "count(case when a.Pddj in ('4', '5') then 1 end) wqz",
-            Network.Split("a.Pddj", null, "1", "ylz", "2", "elz", "3", "slz", "4", "silz", "5", "wlz"),
+            "count(case when e.Pddj in ('4', '5') then 1 end) wqz",
+            Network.Split("e.Pddj", null, "1", "ylz", "2", "elz", "3", "slz", "4", "silz", "5", "wlz"),
             Network.Split("a.Kjfl", null, "1", "tdz", "2", "dqz", "3", "zqz", "4", "xqz"));
 
         public DataTable GetQlSumList(string queryJson) => Network.Table(Network.Bridge, Counts, null, queryJson);

@@ -73,7 +73,7 @@ namespace EvlaTro.Application.Entity.ItemManage
     }
 
     /// <summary>
-    /// 桥梁（视图 QLEntity，基础表 T_Bridge）：Kjfl 跨径分类，Pddj 评定等级，Synx 使用年限（代码见 db/07_network.sql）
+    /// 桥梁（视图 QLEntity，基础表 T_Bridge）：Kjfl 跨径分类，Synx 使用年限（代码见 db/07_network.sql）
     /// </summary>
     public class QLEntity
     {
@@ -89,7 +89,6 @@ namespace EvlaTro.Application.Entity.ItemManage
         public string Gydw { get; set; }
         public string Tjdw { get; set; }
         public string Kjfl { get; set; }
-        public string Pddj { get; set; }
         public string Synx { get; set; }
     }
 
