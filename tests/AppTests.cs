@@ -112,7 +112,7 @@ public class AppTests
         Assert.Equal("请求成功！", (string)Api.Post("App/MessagesSaveForm", new { ReceiveUserId = receiver.userId, Content = content })["info"]);
         var message = Assert.Single(Api.Get("App/GetMessagesListJson", Q(new { }, receiver.token))["data"]);
         Assert.Equal(content, (string)message["Content"]);
-        Assert.Equal(content, (string)Api.Call(HttpMethod.Get, "App/GetMessageJson", new { keyValue = (string)message["MessageId"] })["data"]["Content"]);
+        Assert.Equal(content, (string)Api.Ajax(HttpMethod.Get, "App/GetMessageJson", new { keyValue = (string)message["MessageId"] })["data"]["Content"]);
     }
 
     [Fact]
@@ -121,7 +121,7 @@ public class AppTests
         string id = Guid.NewGuid().ToString();
         Api.Insert("M_Base_Position", new { PositionId = id, UserId = session.userId, PositionName = "收藏" + p, CreateDate = DateTime.Now });
         Assert.Contains(Data("GetPositionListJson", new { }), f => (string)f["PositionId"] == id);
-        Assert.Equal("收藏" + p, (string)Api.Call(HttpMethod.Get, "App/GetPositionJson", new { keyValue = id })["data"]["PositionName"]);
+        Assert.Equal("收藏" + p, (string)Api.Ajax(HttpMethod.Get, "App/GetPositionJson", new { keyValue = id })["data"]["PositionName"]);
         Assert.Equal("参数错误！", (string)Api.Send(HttpMethod.Post, "App/PositionRemoveForm", Q(new { }))["info"]);
         Assert.Equal("取消收藏成功。", (string)Api.Send(HttpMethod.Post, "App/PositionRemoveForm", Q(new { PositionId = id }))["info"]);
         Assert.DoesNotContain(Data("GetPositionListJson", new { }), f => (string)f["PositionId"] == id);

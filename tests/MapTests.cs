@@ -67,7 +67,7 @@ public class MapTests
         Assert.Equal(N.Lxbm, (string)Data("GetRoadJson", new { ldGuid = N.Ids["gl"] })["Lxbm"]);
         Assert.Equal("参数错误！", (string)Api.Get("MapManager/GetRoadJson", Q(new { }))["info"]);
         Assert.Equal(N.R2, (string)Assert.Single(Data("GetRoadBrotherJson", new { ldGuid = N.Ids["gl"] }))["Guid"]);
-        Assert.Equal(16m, (decimal)Api.Call(HttpMethod.Get, "MapManager/GetRoadNameJson", new { lxbm = N.Lxbm })["data"]["Lc"]);
+        Assert.Equal(16m, (decimal)Api.Ajax(HttpMethod.Get, "MapManager/GetRoadNameJson", new { lxbm = N.Lxbm })["data"]["Lc"]);
         foreach (var (action, key, type) in new[] { ("GetXZJson", "xzGuid", "xz"), ("GetJZCJson", "jzcGuid", "jzc"), ("GetBridgeJson", "glqlGuid", "ql"),
             ("GetCulvertJson", "hdGuid", "hd"), ("GetFerryJson", "dkGuid", "dk"), ("GetTunnelJson", "glsdGuid", "sd") })
             Assert.Equal(N.Ids[type], (string)Data(action, new JObject { [key] = N.Ids[type] })["Guid"]);
@@ -176,9 +176,9 @@ public class MapTests
     {
         string project = Guid.NewGuid().ToString();
         Assert.Equal("操作成功!", (string)Api.Post("MapManager/SaveForm", new { ProjectManageId = project, X = 126.5m, Y = 45.7m })["info"]);
-        string id = (string)Api.Call(HttpMethod.Get, "MapManager/GetProjectManageLocationJson", new { projectManageId = project })["data"]["LocationId"];
+        string id = (string)Api.Ajax(HttpMethod.Get, "MapManager/GetProjectManageLocationJson", new { projectManageId = project })["data"]["LocationId"];
         Api.Post("MapManager/SaveForm", new { LocationId = id, X = 127.1m });
-        var mark = Api.Call(HttpMethod.Get, "MapManager/GetFormJson", new { keyValue = id })["data"];
+        var mark = Api.Ajax(HttpMethod.Get, "MapManager/GetFormJson", new { keyValue = id })["data"];
         Assert.Equal((127.1m, 45.7m, project), ((decimal)mark["X"], (decimal)mark["Y"], (string)mark["ProjectManageId"]));
     }
 }
