@@ -3,6 +3,8 @@ using MySqlConnector;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EvlaTro.SOA.SSO.Tests;
 
 /// <summary>
