@@ -25,69 +25,37 @@ namespace Data_Class
     /// <summary>
     /// 桥梁（视图 D_V_QL，基础表 T_Bridge）
     /// </summary>
-    public class D_V_QL
+    public class D_V_QL : RoadFacility
     {
-        public string Guid { get; set; }
         public string Qlbm { get; set; }
         public string Qlmc { get; set; }
-        public decimal? Zxzh { get; set; }
-        public string Lxbm { get; set; }
-        public string Wzlxbm { get; set; }
-        public string Lxmc { get; set; }
-        public string Xzdj { get; set; }
-        public string Xzqh { get; set; }
-        public string Gydw { get; set; }
     }
 
     /// <summary>
     /// 涵洞（视图 D_V_HD，基础表 T_Culvert）
     /// </summary>
-    public class D_V_HD
+    public class D_V_HD : RoadFacility
     {
-        public string Guid { get; set; }
         public string Hdbm { get; set; }
         public string Hdmc { get; set; }
-        public decimal? Zxzh { get; set; }
-        public string Lxbm { get; set; }
-        public string Wzlxbm { get; set; }
-        public string Lxmc { get; set; }
-        public string Xzdj { get; set; }
-        public string Xzqh { get; set; }
-        public string Gydw { get; set; }
     }
 
     /// <summary>
     /// 隧道（视图 D_V_SD，基础表 T_Tunnel）
     /// </summary>
-    public class D_V_SD
+    public class D_V_SD : RoadFacility
     {
-        public string Guid { get; set; }
         public string Sdbm { get; set; }
         public string Sdmc { get; set; }
-        public decimal? Zxzh { get; set; }
-        public string Lxbm { get; set; }
-        public string Wzlxbm { get; set; }
-        public string Lxmc { get; set; }
-        public string Xzdj { get; set; }
-        public string Xzqh { get; set; }
-        public string Gydw { get; set; }
     }
 
     /// <summary>
     /// 渡口（视图 D_V_DK，基础表 T_Ferry）
     /// </summary>
-    public class D_V_DK
+    public class D_V_DK : RoadFacility
     {
-        public string Guid { get; set; }
         public string Dkbm { get; set; }
         public string Dkmc { get; set; }
-        public decimal? Zxzh { get; set; }
-        public string Lxbm { get; set; }
-        public string Wzlxbm { get; set; }
-        public string Lxmc { get; set; }
-        public string Xzdj { get; set; }
-        public string Xzqh { get; set; }
-        public string Gydw { get; set; }
     }
 
     /// <summary>

@@ -346,7 +346,7 @@ namespace EvlaTro.Application.Busines.ProjBaseManage
         /// <summary>
         /// theme 对应的连接（Base_DatabaseLink）；无 theme 或无对应项时为默认连接
         /// </summary>
-        private static string Db(string theme) => theme.IsEmpty() ? "EvlaTroDb" : new DataBaseLinkService().GetEntity(theme)?.DbConnection ?? "EvlaTroDb";
+        private static string Db(string theme) => new DataBaseLinkService().GetDbConnection(theme);
 
         private static string Key(string queryJson, string name) => queryJson.IsEmpty() ? null : queryJson.ToJObject()[name]?.ToString();
     }

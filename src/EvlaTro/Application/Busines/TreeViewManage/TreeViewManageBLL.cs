@@ -152,6 +152,6 @@ namespace EvlaTro.Application.Busines.TreeViewManage
         /// <summary>
         /// theme 对应的连接（Base_DatabaseLink）；无对应项时为默认连接
         /// </summary>
-        private static string Db(string theme) => new DataBaseLinkService().GetEntity(theme)?.DbConnection ?? "EvlaTroDb";
+        private static string Db(string theme) => new DataBaseLinkService().GetDbConnection(theme);
     }
 }

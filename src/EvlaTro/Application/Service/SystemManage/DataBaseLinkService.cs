@@ -12,5 +12,10 @@ namespace EvlaTro.Application.Service.SystemManage
         {
             return new RepositoryFactory<DataBaseLinkEntity>().BaseRepository().FindEntity("select * from Base_DatabaseLink where DatabaseLinkId = @keyValue", new { keyValue });
         }
+
+        /// <summary>
+        /// theme 所指连接字符串名称；theme 为空或无此连接时为默认连接 EvlaTroDb
+        /// </summary>
+        public string GetDbConnection(string theme) => (string.IsNullOrEmpty(theme) ? null : GetEntity(theme)?.DbConnection) ?? "EvlaTroDb";
     }
 }
