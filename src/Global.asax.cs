@@ -11,6 +11,7 @@ namespace EvlaTro.SOA.SSO
             GlobalConfiguration.Configure(config =>
             {
                 config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
+                config.Filters.Add(new Filter.ExportFileFilter());
                 config.ParameterBindingRules.Insert(0, p => p.ParameterType == typeof(Pagination) ? new FromUriAttribute().GetBinding(p) : null);
             });
         }

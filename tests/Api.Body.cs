@@ -9,7 +9,7 @@ public static partial class Api
     /// <summary>POST with queryJson in the URL (none when query is null) and the given body (JSON text or multipart).</summary>
     public static JObject PostBody(string controllerAction, object query, HttpContent body)
     {
-        string url = BaseUrl + "/api/" + controllerAction + (query == null ? "" : "?queryJson=" + Uri.EscapeDataString(JsonConvert.SerializeObject(query)));
+        string url = Url(controllerAction, query);
         var response = client.Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = body });
         string text = response.Content.ReadAsStringAsync().Result;
         Assert.True(response.IsSuccessStatusCode, url + " -> " + (int)response.StatusCode + " " + text);

@@ -23,11 +23,22 @@ public static partial class Api
 
     public static JObject Send(HttpMethod method, string controllerAction, object query)
     {
-        string url = BaseUrl + "/api/" + controllerAction + (query == null ? "" : "?queryJson=" + Uri.EscapeDataString(JsonConvert.SerializeObject(query)));
+        string url = Url(controllerAction, query);
         var response = client.Send(new HttpRequestMessage(method, url));
         string body = response.Content.ReadAsStringAsync().Result;
         Assert.True(response.IsSuccessStatusCode, url + " -> " + (int)response.StatusCode + " " + body);
         return JObject.Parse(body);
+    }
+
+    private static string Url(string controllerAction, object query) =>
+        BaseUrl + "/api/" + controllerAction + (query == null ? "" : "?queryJson=" + Uri.EscapeDataString(JsonConvert.SerializeObject(query)));
+
+    /// <summary>GETs an export: asserts a CSV attachment and returns its lines, the column names first.</summary>
+    public static string[] Csv(string controllerAction, object query)
+    {
+        var response = client.Send(new HttpRequestMessage(HttpMethod.Get, Url(controllerAction, query)));
+        Assert.Equal(("attachment", "text/csv"), (response.Content.Headers.ContentDisposition?.DispositionType, response.Content.Headers.ContentType?.MediaType));
+        return response.Content.ReadAsStringAsync().Result.TrimStart('\uFEFF').Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
     }
 
     public static JArray Pushes(string target) => JArray.Parse(client.GetStringAsync(PushUrl + "/pushes?target=" + Uri.EscapeDataString(target)).Result);

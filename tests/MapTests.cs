@@ -134,15 +134,12 @@ public class MapTests
     }
 
     [Fact]
-    public void Exports_write_the_rows_to_csv_files()
+    public void Exports_answer_the_rows_as_csv_files()
     {
-        string Export(string type)
-        {
-            Assert.Equal("导出成功！", (string)Api.Get("MapManager/GetExportTJCXList", Q(new { type }))["info"]);
-            return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../src/upload/export/" + type + ".csv"));
-        }
+        string Export(string type) => string.Join("\n", Api.Csv("MapManager/GetExportTJCXList", Q(new { type })));
         Assert.Contains("Sfz名" + N.P, Export("sfz"));
         Assert.Contains(N.Wz + "," + N.Lxbm + ",路" + N.P + ",2,", Export("lx"));
+        Assert.Equal("参数错误！", (string)Api.Get("MapManager/GetExportTJCXList", Q(new { }))["info"]);
     }
 
     [Fact]

@@ -37,8 +37,10 @@ public class ProjectTests
         var rows = (JArray)Api.Get("Proj/" + stat, new { token, Jhnd = year })["data"];
         Assert.Equal(new[] { "230100:2:3.5:150:90", "230200:1:3:10:0" }, rows.Select(r => $"{r["Dqbh"]}:{r["Xmsl"]}:{(decimal)r["Lc"]:0.##}:{(decimal)r["Jhtz"]:0.##}:{(decimal)r["Wctz"]:0.##}").ToArray());
 
-        var export = Api.Get("Proj/GetExportList" + kind, new { token, Jhnd = year });
-        Assert.Equal("导出成功！", (string)export["info"]);
+        var export = Api.Csv("Proj/GetExportList" + kind, new { token, Jhnd = year });
+        int id = Array.IndexOf(export[0].Split(','), "ProjId");
+        var listed = ((JArray)Api.Get("Proj/" + list, new { token, Jhnd = year })["data"]).Select(p => (string)p["ProjId"]);
+        Assert.Equal(listed.OrderBy(x => x), export.Skip(1).Select(r => r.Split(',')[id]).OrderBy(x => x));
     }
 
     [Fact]

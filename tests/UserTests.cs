@@ -77,7 +77,9 @@ public class UserTests
         var user = tree.Single(n => (string)n["id"] == org)["ChildNodes"].Single()["ChildNodes"].Single();
         Assert.Equal((idA, "R" + a + "（" + a + "）"), ((string)user["id"], (string)user["title"]));
         Assert.DoesNotContain(b, tree.ToString());
-        Assert.Equal("导出成功。", (string)Api.Get("User/ExportUserList", null)["info"]);
+        var export = Api.Csv("User/ExportUserList", null);
+        Assert.DoesNotContain("Password", export[0]);
+        Assert.Equal(new[] { idA + "," + a, idB + "," + b }.OrderBy(r => r), export.Where(r => r.Contains(org)).Select(r => string.Join(",", r.Split(',').Take(2))).OrderBy(r => r));
     }
 
     [Fact]

@@ -1,7 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Text;
 using System.Web;
 using System.Web.Http;
 
@@ -24,5 +29,22 @@ namespace EvlaTro.Util
             content.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment") { FileName = HttpUtility.UrlEncode(string.IsNullOrEmpty(name) ? Path.GetFileName(filePath) : name) };
             throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.OK) { Content = content });
         }
+
+        public const string ExportKey = "ExportFile";
+
+        /// <summary>
+        /// 导出 CSV（UTF-8 带 BOM，首行为列名）作为当前请求的附件：放入 HttpContext.Current.Items，ExportFileFilter 以之替换动作的响应
+        /// </summary>
+        public static void ExportCsv(DataTable table, string fileName)
+        {
+            var lines = new List<string> { string.Join(",", table.Columns.Cast<DataColumn>().Select(c => Csv(c.ColumnName))) };
+            lines.AddRange(table.Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray.Select(v => Csv(Convert.ToString(v))))));
+            var content = new ByteArrayContent(new UTF8Encoding(true).GetPreamble().Concat(Encoding.UTF8.GetBytes(string.Join("\r\n", lines) + "\r\n")).ToArray());
+            content.Headers.ContentType = new MediaTypeHeaderValue("text/csv") { CharSet = "utf-8" };
+            content.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment") { FileName = fileName };
+            HttpContext.Current.Items[ExportKey] = content;
+        }
+
+        private static string Csv(string value) => value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
     }
 }

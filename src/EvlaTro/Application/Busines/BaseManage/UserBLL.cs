@@ -6,6 +6,7 @@ using EvlaTro.Application.Code;
 using EvlaTro.Application.Entity.BaseManage;
 using EvlaTro.Data.Repository;
 using EvlaTro.Util;
+using EvlaTro.Util.Extension;
 using EvlaTro.Util.WebControl;
 
 namespace EvlaTro.Application.Busines.BaseManage
@@ -40,7 +41,17 @@ namespace EvlaTro.Application.Busines.BaseManage
             return repository.FindEntity("select * from UserEntity where Account = @account and UserId <> @keyValue", new { account, keyValue = keyValue ?? "" }) != null;
         }
 
-        public IEnumerable<UserEntity> GetExportList() => repository.FindList("select * from UserEntity order by Account");
+        /// <summary>
+        /// 导出全部用户（不含密码）：当前请求的附件 UserList.csv
+        /// </summary>
+        public IEnumerable<UserEntity> GetExportList()
+        {
+            var list = repository.FindList("select * from UserEntity order by Account");
+            var table = list.AsDataTable();
+            table.Columns.Remove("Password");
+            FileDownHelper.ExportCsv(table, "UserList.csv");
+            return list;
+        }
 
         /// <summary>
         /// 机构、部门下属于该角色的用户主键（逗号分隔）

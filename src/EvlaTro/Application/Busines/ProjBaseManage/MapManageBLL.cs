@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
-using System.Text;
-using System.Web;
 using Data_Class;
 using EvlaTro.Application.Entity.ProjBaseManage;
 using EvlaTro.Application.Service.SystemManage;
@@ -206,7 +203,7 @@ namespace EvlaTro.Application.Busines.ProjBaseManage
         }
         #endregion
 
-        #region 导出：/upload/export/{类别}.csv，返回其地址
+        #region 导出：当前请求的附件 {类别}.csv
         public string GetExportRoadList(string queryJson) => Export<M_T_V_RoadAll>(queryJson, "T_V_RoadAll", "gl");
         public string GetExportBridgeList(string queryJson) => Export<M_T_V_BridgeAll>(queryJson, "T_V_BridgeAll", "ql");
         public string GetExportCulvertList(string queryJson) => Export<M_T_V_CulvertAll>(queryJson, "T_V_CulvertAll", "hd");
@@ -231,20 +228,13 @@ namespace EvlaTro.Application.Busines.ProjBaseManage
         private static string Export<T>(string queryJson, string view, string name) where T : class, new() => Export(Repo<T>(queryJson).FindList("select * from " + view).AsDataTable(), name);
 
         /// <summary>
-        /// CSV（UTF-8 带 BOM）：首行为列名
+        /// 作为当前请求的附件 {类别}.csv 导出，返回文件名
         /// </summary>
         private static string Export(DataTable table, string name)
         {
-            string url = "/upload/export/" + name + ".csv";
-            string path = HttpContext.Current.Server.MapPath(url);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            var lines = new List<string> { string.Join(",", table.Columns.Cast<DataColumn>().Select(c => Csv(c.ColumnName))) };
-            lines.AddRange(table.Rows.Cast<DataRow>().Select(r => string.Join(",", r.ItemArray.Select(v => Csv(Convert.ToString(v))))));
-            File.WriteAllLines(path, lines, new UTF8Encoding(true));
-            return url;
+            FileDownHelper.ExportCsv(table, name + ".csv");
+            return name + ".csv";
         }
-
-        private static string Csv(string value) => value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
         #endregion
 
         #region 规划项目

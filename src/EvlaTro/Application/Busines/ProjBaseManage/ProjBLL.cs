@@ -3,6 +3,7 @@ using System.Data;
 using EvlaTro.Application.Entity.ProjBaseManage;
 using EvlaTro.Data.Repository;
 using EvlaTro.Util;
+using EvlaTro.Util.Extension;
 
 namespace EvlaTro.Application.Busines.ProjBaseManage
 {
@@ -62,13 +63,20 @@ namespace EvlaTro.Application.Busines.ProjBaseManage
         public DataTable GetStatDisaster(string queryJson) => Stat("Disaster", queryJson);
 
         /// <summary>
-        /// 导出数据：与查询同一过滤条件的全部项目
+        /// 导出：与查询同一过滤条件的全部项目，作为当前请求的附件 {类别}.csv
         /// </summary>
-        public IEnumerable<ProjEntity> GetExportListRoadTrans(string queryJson) => List("RoadTrans", queryJson);
-        public IEnumerable<ProjEntity> GetExportListRoadRepair(string queryJson) => List("RoadRepair", queryJson);
-        public IEnumerable<ProjEntity> GetExportListRoadCountry(string queryJson) => List("RoadCountry", queryJson);
-        public IEnumerable<ProjEntity> GetExportListBridge(string queryJson) => List("Bridge", queryJson);
-        public IEnumerable<ProjEntity> GetExportListProtection(string queryJson) => List("Protection", queryJson);
-        public IEnumerable<ProjEntity> GetExportListDisaster(string queryJson) => List("Disaster", queryJson);
+        private IEnumerable<ProjEntity> Export(string projType, string queryJson)
+        {
+            var list = List(projType, queryJson);
+            FileDownHelper.ExportCsv(list.AsDataTable(), projType + ".csv");
+            return list;
+        }
+
+        public IEnumerable<ProjEntity> GetExportListRoadTrans(string queryJson) => Export("RoadTrans", queryJson);
+        public IEnumerable<ProjEntity> GetExportListRoadRepair(string queryJson) => Export("RoadRepair", queryJson);
+        public IEnumerable<ProjEntity> GetExportListRoadCountry(string queryJson) => Export("RoadCountry", queryJson);
+        public IEnumerable<ProjEntity> GetExportListBridge(string queryJson) => Export("Bridge", queryJson);
+        public IEnumerable<ProjEntity> GetExportListProtection(string queryJson) => Export("Protection", queryJson);
+        public IEnumerable<ProjEntity> GetExportListDisaster(string queryJson) => Export("Disaster", queryJson);
     }
 }

@@ -1078,8 +1078,7 @@ namespace EvlaTro.Application.Web.Areas.ProjBaseManage.Controllers
                         return Error("参数错误！");
                     }
                     var type = JsonData["type"].ToString();
-                    // Each export runs for its side effects only, and its return value is dropped.
-                    // No file or data is sent back in this reply.
+                    // Each export hands its CSV file to this request; the file replaces this reply.
                     switch (type)
                     {
                         case "gl":
@@ -1195,7 +1194,7 @@ namespace EvlaTro.Application.Web.Areas.ProjBaseManage.Controllers
                             // reports "导出成功！".
                             break;
                     }
-                    // The payload is always an empty string, whichever export ran.
+                    // The payload is always an empty string; an export's file replaces this reply.
                     return Success("导出成功！", "");
                 }
                 return check;
