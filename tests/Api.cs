@@ -53,12 +53,15 @@ public static partial class Api
         return command.ExecuteScalar();
     }
 
-    /// <summary>A fresh account with password 123456; returns its login name.</summary>
+    private static string adminToken;
+
+    /// <summary>A fresh account with password 123456, made by the seed admin through Rule/InsertMaster; returns its login name.</summary>
     public static string NewAccount(int enabled = 1, string dqbh = "230000")
     {
+        adminToken = (string)Get("Login/CheckLogin", new { username = "admin", password = "123456", macadd = "m", token = adminToken })["data"]["token"];
         string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 12);
-        Scalar("insert into M_T_Rule_Master (MasterId, LoginName, PassWord, MasterName, Dept, WhetherToEnable, Dqbh) values (uuid(), @name, @pwd, @name, '测试科', @enabled, @dqbh)",
-            new { name, pwd = Password123456, enabled, dqbh });
+        var r = Send(HttpMethod.Post, "Rule/InsertMaster", new { token = adminToken, LoginName = name, PassWord = "123456", MasterName = name, Dept = "测试科", WhetherToEnable = enabled, Dqbh = dqbh });
+        Assert.Equal(1, (int)r["data"]);
         return name;
     }
 

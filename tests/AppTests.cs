@@ -37,7 +37,8 @@ public class AppTests
         JObject Register(object fields) => Api.Send(HttpMethod.Post, "App/SignInMaster", fields);
         var account = new { LoginName = name, Telephone = "139", MasterName = "注册", PassWord = "123456", Dept = "科", MacAdd = "AA:BB" };
         Assert.Equal(1, (int)Register(account)["data"]);
-        Assert.Equal(1, (int)Api.Login(name, "AA:BB", mobile: true)["code"]);
+        string token = (string)Api.Login(name, "AA:BB", mobile: true)["data"]["token"];
+        Assert.Equal("注册", (string)Api.Get("User/GetCurrentUser", new { token })["data"]["RealName"]);
         Assert.Equal("登录名已存在！", (string)Register(account)["data"]);
         Assert.Equal("参数异常！", (string)Register(new { LoginName = name + "x" })["data"]);
     }

@@ -52,6 +52,13 @@ public class LoginTests
         Assert.Contains("已被迫下线", (string)push["content"]);
         Assert.Equal("验证失败！", (string)Api.Get("Login/CheckToken", new { token = first })["info"]);
         Assert.Equal("验证成功！", (string)Api.Get("Login/CheckToken", new { token = second })["info"]);
+        Assert.NotEqual(1, (int)Api.Get("Login/TestToken", new { token = first })["code"]);
+        Assert.NotEqual(1, (int)Api.Get("Rule/GetSelectAllMasterByMasterId", new { token = first, masterId = "x" })["code"]);
+        Assert.Equal(1, (int)Api.Get("Rule/GetSelectAllMasterByMasterId", new { token = second, masterId = "x" })["code"]);
+
+        // a re-login that sends its own token keeps it
+        Assert.Equal(second, (string)Api.Get("Login/CheckLogin", new { username = user, password = "123456", macadd = "m", token = second })["data"]["token"]);
+        Assert.Equal(1, (int)Api.Get("Login/TestToken", new { token = second })["code"]);
     }
 
     [Fact]
@@ -65,6 +72,7 @@ public class LoginTests
 
         Assert.Equal(1, (int)Api.Login(user, "11-22-33-44-55-66", mobile: true)["code"]);
         Assert.Single(Api.Pushes((string)first["data"]["token"]));
+        Assert.NotEqual(1, (int)Api.Get("Login/TestToken", new { token = (string)first["data"]["token"] })["code"]);
         Assert.Equal("您登录的账号与该设备不匹配！", (string)Api.Login(user, "99-99-99-99-99-99", mobile: true)["info"]);
     }
 

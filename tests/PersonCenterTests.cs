@@ -64,8 +64,7 @@ public class PersonCenterTests
     public void MenuManage_menus_are_saved_listed_read_and_removed()
     {
         string token = Api.NewSession().token, role = UserTests.Unique("r");
-        string id = (string)Api.Ajax(Post, "MenuManage/SaveForm", null, new { token })["data"]["MenuManage_id"];
-        Api.Scalar("update MenuManageEntity set RoleId = @role where MenuManage_id = @id", new { role, id });
+        string id = (string)Api.Ajax(Post, "MenuManage/SaveForm", null, new { token, RoleId = role })["data"]["MenuManage_id"];
         Assert.Equal(id, (string)((JArray)Api.Get("MenuManage/GetListJson", new { token, RoleId = role })["data"]).Single()["MenuManage_id"]);
         Assert.Equal("参数错误！", (string)Api.Get("MenuManage/GetListJson", new { token })["data"]);
         Assert.Equal(role, (string)Api.Ajax(Get, "MenuManage/GetFormJson", new { keyValue = id })["data"]["RoleId"]);

@@ -68,17 +68,20 @@ public class RuleTests
     public void UpdateMaster_MacAdd_reset_state_and_delete_act_on_the_account()
     {
         string login = U(), id = NewMaster(login, "pw");
-        Assert.Equal(1, (int)Post("UpdateMaster", new { token, MasterId = id, Telephone = "13900000001" })["data"]);
-        Assert.Equal("13900000001", (string)Get("GetSelectAllMasterByMasterId", new { token, masterId = id })["data"][0]["Telephone"]);
+        Assert.Equal(1, (int)Post("UpdateMaster", new { token, MasterId = id, Telephone = "13900000001", PassWord = "neu-1", Dqbh = "230102" })["data"]);
+        var master = Get("GetSelectAllMasterByMasterId", new { token, masterId = id })["data"][0];
+        Assert.Equal(("13900000001", "230102", "道里区"), ((string)master["Telephone"], (string)master["Dqbh"], (string)master["Dqbhmc"]));
+        Assert.Equal(("账户验证失败或者参数提交错误！", "登录成功"), ((string)WebLogin(login, "pw")["info"], (string)WebLogin(login, "neu-1")["info"]));
 
-        var mobile = new { username = login, password = "pw", macadd = "11-11" };
-        Assert.Equal(1, (int)Api.Get("Login/CheckLoginMobile", mobile)["code"]);
+        var mobile = new { username = login, password = "neu-1", macadd = "11-11" };
+        var data = Api.Get("Login/CheckLoginMobile", mobile)["data"];
+        Assert.Equal(("230102", "道里区"), ((string)data["Dqbh"], (string)data["Dqbhmc"]));
         Assert.Equal("您登录的账号与该设备不匹配！", (string)Api.Get("Login/CheckLoginMobile", mobile with { macadd = "22-22" })["info"]);
         Assert.Equal(1, (int)Get("GetUpdateMasterMacAdd", new { token, MasterId = id })["data"]);
         Assert.Equal(1, (int)Api.Get("Login/CheckLoginMobile", mobile with { macadd = "22-22" })["code"]);
 
         Assert.Equal(1, (int)Get("GetUpdateMasterSate", new { token, masterId = id, WhetherToEnable = 0 })["code"]);
-        Assert.Equal("账户未授权！请联系管理员。", (string)WebLogin(login, "pw")["info"]);
+        Assert.Equal("账户未授权！请联系管理员。", (string)WebLogin(login, "neu-1")["info"]);
 
         string group = NewGroup();
         Post("UpdateMasterGroupByMasterId", new { token, masterId = id, createMasterId = id, insertGroupId = group, deleteGroupId = "" });

@@ -17,11 +17,10 @@ public class UserTests
         return (org, dept);
     }
 
-    /// <summary>Fresh account with a user record of its id, logged in.</summary>
+    /// <summary>Fresh account (with the user record that the account's creation makes), logged in.</summary>
     internal static (string token, string userId, string name) NewSessionWithUser()
     {
         string name = Api.NewAccount();
-        Api.Scalar("insert into UserEntity (UserId, Account, RealName, Password) select MasterId, LoginName, MasterName, PassWord from M_T_Rule_Master where LoginName = @name", new { name });
         var data = Api.Login(name)["data"];
         return ((string)data["token"], (string)data["userId"], name);
     }
@@ -111,15 +110,14 @@ public class UserTests
     [Fact]
     public void Current_user_signature_and_password_reset_keep_the_login_account_in_step()
     {
-        string name = Api.NewAccount(), role = Unique("r");
-        string id = Api.Scalar("select MasterId from M_T_Rule_Master where LoginName = @name", new { name }).ToString();
-        Api.Scalar("insert into UserEntity (UserId, Account, RealName, Password) values (@id, @name, @name, @pwd)", new { id, name, pwd = Api.Password123456 });
-        Api.Scalar("insert into UserRelationEntity values (uuid(), @id, 2, @role)", new { id, role });
+        string role = Unique("r");
+        var (_, id, name) = NewSessionWithUser();
+        SaveUser(id, name, "", "", role, "");
         string token = (string)Api.Login(name)["data"]["token"];
 
         Assert.Equal(name, (string)Api.Get("User/GetCurrentUser", new { token })["data"]["Account"]);
         var provider = Api.Get("User/GetCurrentProviderUser", new { token })["data"];
-        Assert.Equal((id, role), ((string)provider["UserId"], (string)provider["ObjectId"]));
+        Assert.Equal((id, true), ((string)provider["UserId"], ((string)provider["ObjectId"]).Split(',').Contains(role)));
 
         Assert.Equal("签名", (string)Api.Ajax(Post, "User/SaveForm", null, new { token, UserId = id, Signature = "签名" })["data"]["Signature"]);
         Assert.Equal("签名", (string)Api.Get("User/GetFormJson", new { token, UserId = id })["data"]["Signature"]);

@@ -97,7 +97,7 @@ namespace EvlaTro.SOA.SSO.Models
         internal MenuManageEntity QueryJsonToMenuManageEntity(string queryJson)
         {
             JObject jo = JObject.Parse(queryJson);
-            MenuManageEntity menuManageEntity = new MenuManageEntity();
+            MenuManageEntity menuManageEntity = jo.ToObject<MenuManageEntity>();
             // The key spelling "MenuManage_id" must match the client's JSON exactly, because
             // JObject lookup is case-sensitive.
             object menuManage_id = jo["MenuManage_id"];

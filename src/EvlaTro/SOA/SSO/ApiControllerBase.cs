@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Web;
 using System.Web.Http;
 using Newtonsoft.Json.Linq;
 using EvlaTro.Application.Busines.AuthorizeManage;
+using EvlaTro.Application.Busines.SystemManage;
 using EvlaTro.Application.Code;
 using EvlaTro.Application.Entity.BaseManage;
 using EvlaTro.Cache.Factory;
@@ -32,7 +34,7 @@ namespace EvlaTro.SOA.SSO
         }
 
         /// <summary>
-        /// 校验请求参数与令牌：通过返回 null，否则返回错误响应
+        /// 校验请求参数与令牌（缓存中的会话且其在线记录仍在）：通过返回 null，否则返回错误响应
         /// </summary>
         protected HttpResponseMessage CheckQueryParams(string queryJson)
         {
@@ -42,7 +44,9 @@ namespace EvlaTro.SOA.SSO
             if (query == null) return Error("参数错误！", ResultType.arguments);
             if (query["token"].IsEmpty()) return Error("令牌不能为空！", ResultType.arguments);
             string token = query["token"].ToString();
-            if (ReadTokenCache(token).IsEmpty()) return Error("令牌无效或已过期，请重新登录！", ResultType.arguments);
+            UserEntity user = ReadTokenCache(token);
+            // 会话须仍在线（MobileEntity）：被另一次登录挤下线的令牌无效，同 Login/CheckToken
+            if (user.IsEmpty() || !new MobileBLL().GetListByUserId(user.UserId).Any(m => token.Equals(m.Token))) return Error("令牌无效或已过期，请重新登录！", ResultType.arguments);
             HttpContext.Current.Items["token"] = token;
             return null;
         }

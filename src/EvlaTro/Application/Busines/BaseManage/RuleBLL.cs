@@ -46,14 +46,16 @@ namespace EvlaTro.Application.Busines.BaseManage
         }
 
         /// <summary>
-        /// 新增用户：PassWord 为输入的密码，按 MasterLogin 比对的形式存储
+        /// 新增用户：PassWord 为输入的密码，按 MasterLogin 比对的形式存储；同时建同主键的用户记录（UserEntity）
         /// </summary>
         public int InsertMaster(M_T_Rule_Master entity)
         {
             entity.MasterId = Guid.NewGuid().ToString();
             entity.PassWord = StoredPassWord(Md5Helper.MD5(entity.PassWord, 32));
             entity.UpdateDate = DateTime.Now;
-            return masterRepository.Insert(entity);
+            int count = masterRepository.Insert(entity);
+            new RepositoryFactory<UserEntity>().BaseRepository().Insert(new UserEntity { UserId = entity.MasterId, Account = entity.LoginName, RealName = entity.MasterName, Password = entity.PassWord, State = entity.WhetherToEnable });
+            return count;
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace EvlaTro.Application.Entity.BaseManage
         public string MacAdd { get; set; }
         public int? WhetherToEnable { get; set; }
         public DateTime? UpdateDate { get; set; }
+        public string Dqbh { get; set; }
     }
 
     /// <summary>
@@ -23,7 +24,6 @@ namespace EvlaTro.Application.Entity.BaseManage
     /// </summary>
     public class M_P_V_Rule_Master : M_T_Rule_Master
     {
-        public string Dqbh { get; set; }
         public string Dqbhmc { get; set; }
         /// <summary>登录方式：0 网页，1 移动端（不存库）</summary>
         public string LoginType { get; set; }
