@@ -7,6 +7,11 @@ GRANT ALL ON *.* TO 'evlatro'@'127.0.0.1';
 GRANT ALL ON *.* TO 'evlatro'@'localhost';
 USE evlatro;
 
+-- T-SQL DATEDIFF(DAY|MINUTE, a, b)：所跨的日、分钟边界数（SqlRewrite 改写为此函数）
+CREATE FUNCTION tsql_datediff(unit varchar(10), a datetime, b datetime) RETURNS bigint DETERMINISTIC
+  RETURN CASE upper(unit) WHEN 'DAY' THEN DATEDIFF(b, a)
+    WHEN 'MINUTE' THEN TIMESTAMPDIFF(MINUTE, DATE_FORMAT(a, '%Y-%m-%d %H:%i:00'), DATE_FORMAT(b, '%Y-%m-%d %H:%i:00')) END;
+
 CREATE TABLE D_C_XZQH (
   Xzqh varchar(20) PRIMARY KEY, Xzqhmc varchar(100), Jb int, Sjxzqh varchar(20), Sjxzqhmc varchar(100)
 );

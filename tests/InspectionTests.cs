@@ -67,6 +67,17 @@ public class InspectionTests
     }
 
     [Fact]
+    public void GetMaster_counts_day_and_minute_boundaries_as_the_given_sql_means()
+    {
+        string m = NewMaster();
+        foreach (var (begin, end) in new[] { ("2022-06-14 18:00:50", "2022-06-14 19:30:10"), ("2022-06-17 08:00:00", "2022-06-17 08:45:00") })
+            Assert.Equal("插入成功。", (string)Api.Upload("Inspection/InsertRecord", new { token = T, InspectionMasterID = m, InspectionDate = begin, InspectionBegin = begin,
+                InspectionEnd = end, InspectionRoute = "G1011", InspectionMileage = 1, CaseNumber = 0 }, ("track.txt", Track))["info"]);
+        var d = Call("GetMaster", new { token = T, ID = m })["data"];
+        Assert.Equal((3, 135, 90), ((int)d["Xcts"], (int)d["Xczsc"], (int)d["Drzc"]));
+    }
+
+    [Fact]
     public void GetMasterByMasterID_finds_the_account_or_answers_null()
     {
         string account = Guid.NewGuid().ToString();

@@ -52,7 +52,7 @@ public class ReportFormTests
         Assert.Equal(JTokenType.Null, Get("L_M_GLMDJTDQK/GetSelectGlmdjtdqkByDqbh_Tjhj").Type);
         foreach (var (lc, mj, xz, td) in new[] { (120.5m, 1000m, 10, 8), (79.5m, 1000m, 6, 6) })
             Api.Scalar("insert into D_M_GLMDJTDQK (id, dqbh, dwnd, gllc, mj, xzs, tdxzs) values (uuid(), @dqbh, 2024, @lc, @mj, @xz, @td)", new { dqbh, lc, mj, xz, td });
-        var total = Get("L_M_GLMDJTDQK/GetSelectGlmdjtdqkByDqbh_Tjhj", new { dwnd = 2024 });
+        var total = Get("L_M_GLMDJTDQK/GetSelectGlmdjtdqkByDqbh_Tjhj", new { dwnd = 2024, theme = "no-such-link" }); // unknown theme: default database
         Assert.Equal(200m, (decimal)total["gllc"]);
         Assert.Equal(10m, (decimal)total["glmd"]);
         Assert.Equal(16, (int)total["xzs"]);

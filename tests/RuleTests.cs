@@ -145,8 +145,8 @@ public class RuleTests
         string page = U();
         Post("SaveFormRuleIndex", new { token, theme = 3, IndexName = page, PropertyType = "Qlmc", EnabledStatus = "2" });
         Post("SaveFormRuleIndex", new { token, theme = 3, IndexName = page, PropertyType = "Qlmc", EnabledStatus = "1" });
-        Post("SaveFormRuleIndex", new { token, theme = 3, IndexName = page, PropertyType = "Qldm", EnabledStatus = "3" });
-        var rules = ((JArray)Get("GetRuleIndexType", new { token, theme = 3, IndexName = page })["data"]).Select(t => $"{t["PropertyType"]}:{t["EnabledStatus"]}").OrderBy(s => s);
+        Post("SaveFormRuleIndex", new { token, IndexName = page, PropertyType = "Qldm", EnabledStatus = "3" }); // no theme: default database
+        var rules = ((JArray)Get("GetRuleIndexType", new { token, IndexName = page })["data"]).Select(t => $"{t["PropertyType"]}:{t["EnabledStatus"]}").OrderBy(s => s);
         Assert.Equal(new[] { "Qldm:3", "Qlmc:1" }, rules);
     }
 

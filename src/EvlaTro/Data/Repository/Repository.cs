@@ -116,12 +116,13 @@ namespace EvlaTro.Data.Repository
     }
 
     /// <summary>
-    /// 将既有 T-SQL 写法改写为 MariaDB 写法：DATEDIFF(unit,a,b)、Convert(varchar(n),x,23)、库.dbo.表
+    /// 将既有 T-SQL 写法改写为 MariaDB 写法：DATEDIFF(unit,a,b)（DAY、MINUTE 按所跨边界计，函数 tsql_datediff）、Convert(varchar(n),x,23)、库.dbo.表
     /// </summary>
     public static class SqlRewrite
     {
         public static string ToMySql(string sql)
         {
+            sql = Regex.Replace(sql, @"\bDATEDIFF\s*\(\s*(DAY|MINUTE)\s*,", "tsql_datediff('$1',", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bDATEDIFF\s*\(\s*(\w+)\s*,", "TIMESTAMPDIFF($1,", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bConvert\s*\(\s*varchar\s*\(\s*(\d+)\s*\)\s*,\s*((?:[^,()]|\([^()]*\))+?)\s*,\s*23\s*\)", "CAST($2 AS CHAR($1))", RegexOptions.IgnoreCase);
             return Regex.Replace(sql, @"\b(\w+)\.dbo\.", "$1.", RegexOptions.IgnoreCase);

@@ -205,9 +205,9 @@ namespace EvlaTro.Application.Busines.BaseManage
         }
 
         /// <summary>
-        /// 首页字段显示规则所在库：键 theme
+        /// 首页字段显示规则所在库：键 theme（省略或无此连接时为默认连接）
         /// </summary>
-        private static Repository<M_T_Rule_Index> IndexRepository(string queryJson) => new RepositoryFactory<M_T_Rule_Index>().BaseRepository(new DataBaseLinkService().GetEntity(Key(queryJson, "theme")).DbConnection);
+        private static Repository<M_T_Rule_Index> IndexRepository(string queryJson) => new RepositoryFactory<M_T_Rule_Index>().BaseRepository(new DataBaseLinkService().GetDbConnection(Key(queryJson, "theme")));
 
         /// <summary>
         /// 保存首页字段显示规则：键 theme、IndexName、PropertyType、EnabledStatus（同一页面同一字段只存一条）

@@ -15,7 +15,7 @@ namespace EvlaTro.Application.Busines.ItemManage
     /// </summary>
     public class InspectionBLL
     {
-        private static string Db => new DataBaseLinkService().GetEntity("3").DbConnection;
+        private static string Db => new DataBaseLinkService().GetDbConnection("3");
 
         public int InsertMaster(InspectionMasterEntity entity)
         {

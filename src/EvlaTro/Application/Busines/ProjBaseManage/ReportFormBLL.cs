@@ -13,12 +13,12 @@ using EvlaTro.Util.Extension;
 namespace EvlaTro.Application.Busines.ProjBaseManage
 {
     /// <summary>
-    /// 年报表单：theme 为数据库连接（Base_DatabaseLink）的主键，省略时用默认连接
+    /// 年报表单：theme 为数据库连接（Base_DatabaseLink）的主键，省略或无此连接时用默认连接
     /// </summary>
     public static class ReportForm
     {
         public static Repository<T> Repository<T>(string theme) where T : class, new() =>
-            new RepositoryFactory<T>().BaseRepository(theme.IsEmpty() ? "EvlaTroDb" : new DataBaseLinkService().GetEntity(theme).DbConnection);
+            new RepositoryFactory<T>().BaseRepository(new DataBaseLinkService().GetDbConnection(theme));
 
         /// <summary>
         /// 项目类别代码表全部行
