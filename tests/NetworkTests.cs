@@ -204,7 +204,7 @@ public class NetworkTests
         foreach (int finished in new[] { 0, 1 }) Api.Scalar("insert into WFProcessInstanceEntity (ProcessId, KeyValue, IsFinish) values (uuid(), @kind, @finished)", new { kind, finished });
         string org = kind;
         Api.Scalar("insert into OrganizeEntity (OrganizeId, FullName) values (@org, @org)", new { org });
-        foreach (int i in new[] { 1, 2 }) Api.Scalar("insert into UserEntity (UserId, Account, RealName, OrganizeId) values (uuid(), @org, @org, @org)", new { org });
+        foreach (int i in new[] { 1, 2 }) UserTests.SaveUser("", UserTests.Unique("g"), org, "", "", "");
         try
         {
             var q = new { token = net.Value.Token };

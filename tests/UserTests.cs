@@ -25,7 +25,7 @@ public class UserTests
         return ((string)data["token"], (string)data["userId"], name);
     }
 
-    static string SaveUser(string keyValue, string account, string org, string dept, string role, string projects) =>
+    internal static string SaveUser(string keyValue, string account, string org, string dept, string role, string projects) =>
         (string)Api.Ajax(Post, "User/SaveForm", new
         {
             keyValue, FormInstanceId = "", projects, strModuleFormInstanceEntity = "{}",
