@@ -35,7 +35,10 @@ namespace EvlaTro.Application.Busines.BaseManage
             return masterViewRepository.FindList("select * from M_P_V_Rule_Master where LoginName = @loginName and PassWord = @passWord", new { loginName, passWord }).FirstOrDefault();
         }
 
-        private static string StoredPassWord(string md5Password) => Md5Helper.MD5(DESEncrypt.Encrypt(md5Password.ToLower()).ToLower(), 32).ToLower();
+        /// <summary>
+        /// 密码的存储形式：md5Password 为 MD5(密码)
+        /// </summary>
+        internal static string StoredPassWord(string md5Password) => Md5Helper.MD5(DESEncrypt.Encrypt(md5Password.ToLower()).ToLower(), 32).ToLower();
 
         /// <summary>
         /// 修改用户：只写入有值的字段

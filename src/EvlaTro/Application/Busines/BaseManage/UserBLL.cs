@@ -84,7 +84,7 @@ namespace EvlaTro.Application.Busines.BaseManage
             if (string.IsNullOrEmpty(keyValue))
             {
                 entity.UserId = Guid.NewGuid().ToString();
-                if (!string.IsNullOrEmpty(entity.Password)) entity.Password = StoredPassword(entity.Password);
+                if (!string.IsNullOrEmpty(entity.Password)) entity.Password = RuleBLL.StoredPassWord(entity.Password);
                 entity.State = entity.State ?? 1;
                 repository.Insert(entity);
             }
@@ -107,7 +107,7 @@ namespace EvlaTro.Application.Busines.BaseManage
         /// </summary>
         public void RevisePassword(string userId, string password)
         {
-            string stored = StoredPassword(password);
+            string stored = RuleBLL.StoredPassWord(password);
             repository.Update(new UserEntity { UserId = userId, Password = stored }, "UserId");
             new RuleBLL().UpdateMaster(new M_T_Rule_Master { MasterId = userId, PassWord = stored });
         }
@@ -116,7 +116,5 @@ namespace EvlaTro.Application.Busines.BaseManage
         /// 0 禁用，1 启用
         /// </summary>
         public void UpdateState(string keyValue, int state) => repository.Update(new UserEntity { UserId = keyValue, State = state }, "UserId");
-
-        private static string StoredPassword(string md5Password) => Md5Helper.MD5(DESEncrypt.Encrypt(md5Password.ToLower()).ToLower(), 32).ToLower();
     }
 }

@@ -349,7 +349,7 @@ namespace EvlaTro.Application.Web.Areas.BaseManage.Controllers
                 if (responseMsg.IsEmpty())
                 {
                     t.MacAdd = "";
-                    t.PassWord = t.PassWord.IsEmpty() ? null : Md5Helper.MD5(DESEncrypt.Encrypt(Md5Helper.MD5(t.PassWord, 32).ToLower()).ToLower(), 32).ToLower();//输入的密码
+                    t.PassWord = t.PassWord.IsEmpty() ? null : RuleBLL.StoredPassWord(Md5Helper.MD5(t.PassWord, 32));//输入的密码
                     int returnValue = ruleBLL.UpdateMaster(t);
                     return Success("请求成功！", returnValue);
                 }
