@@ -78,6 +78,10 @@ public class AppTests
         var found = Data("GetIdentifyByLXBM", new { LXBM = "G1001", mapX = 126.55, mapY = 45.70, resolution = 0.001, layerIndex = 0, Lxfxdm = 1, Nd = 2019, f = "json" })["results"];
         Assert.Equal(new[] { "阿什河大桥", "五公里涵洞" }, found.Select(r => (string)r["attributes"]["Mc"]));
         Assert.Equal("参数错误！", (string)Api.Get("App/GetIdentifyByLXBM", Q(new { LXBM = "G1001" }))["info"]);
+        // reached under another host name, the service still asks the map service on its own address
+        var request = new HttpRequestMessage(HttpMethod.Get, Api.BaseUrl + "/api/App/GetRetrieveRoutePointGeometry?queryJson=" + Uri.EscapeDataString(Q(new { LXBM = "G1001", MValue = 15, layerIndex = 0, Lxfxdm = 1, Nd = 2019, f = "json" }).ToString()));
+        request.Headers.Host = "127.0.0.2:8080";
+        Assert.Equal(126.6m, (decimal)JObject.Parse(new HttpClient().Send(request).Content.ReadAsStringAsync().Result)["data"]["geometry"]["x"]);
     }
 
     [Fact]
@@ -93,6 +97,7 @@ public class AppTests
         Assert.Equal("请求成功！", (string)Api.Get("App/CheckItemEntity", Q(new { ID = id }))["info"]);
         Assert.Equal("请求成功！", (string)Api.Get("App/DeleteItemEntity", Q(new { ID = id }))["info"]);
         Assert.Equal(JTokenType.Null, Data("GetItemEntityJson", new { ID = id }).Type);
+        Assert.Equal("文件格式不符合！", (string)Api.Upload("App/SaveFormCollect", Q(new { TypeId = type, GeomFromText = wkt }), ("page.aspx", new byte[] { 1 }))["data"]);
     }
 
     [Fact]
@@ -103,6 +108,7 @@ public class AppTests
         var item = Data("GetItemEntityJson", new { ID = id });
         Assert.Matches(@"^/upload/collect/simple/[0-9a-f]{32}\.amr$", (string)item["MediaUrls"]);
         Assert.Matches(@"^/upload/collect/simple/[0-9a-f]{32}\.jpg$", (string)item["PhotoUrls"]);
+        Assert.Equal("文件格式不符合！", (string)Api.Upload("App/SaveFormCollectSimple", Q(new { TypeId = Guid.NewGuid().ToString(), GeomFromText = "POINT(126 45)" }), ("page.aspx", new byte[] { 1 }))["data"]);
     }
 
     [Fact]

@@ -22,6 +22,7 @@ public class PersonCenterTests
         Assert.Equal("/Resource/PhotoFile/" + userId + ".png", (string)Api.Get("User/GetCurrentUser", new { token })["data"]["HeadIcon"]);
         Assert.Equal(icon, Download("/Resource/PhotoFile/" + userId + ".png", token));
         Assert.Equal("没有上传文件！", (string)Api.Ajax(Post, "PersonCenter/UploadFile", new { queryJson = new { token } }, File(new byte[0], "none.png"))["info"]);
+        Assert.Equal("文件格式不符合！", (string)Api.Ajax(Post, "PersonCenter/UploadFile", new { queryJson = new { token } }, File(icon, "me.aspx"))["info"]);
     }
 
     [Fact]
@@ -49,6 +50,7 @@ public class PersonCenterTests
         Assert.Equal(bytes, Download(path, token));
         Assert.Equal(System.Net.HttpStatusCode.Unauthorized, Api.Call(Post, "FileUpload/DownloadFile", new { filepath = path }).StatusCode);
         Assert.Equal("没有上传文件！", (string)Api.Ajax(Post, "FileUpload/UploadifyFile", new { type = "OA", token }, File(new byte[0], "none.txt"))["info"]);
+        Assert.Equal("文件格式不符合！", (string)Api.Ajax(Post, "FileUpload/UploadifyFile", new { type = "OA", token }, File(bytes, "page.aspx"))["info"]);
     }
 
     [Fact]

@@ -425,7 +425,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                         return Error("参数错误！");
                     }
                     //拼接Url 调用
-                    string geturl = "http://" + GetIpAddress() + ":6080/arcgis/rest/services/" + Config.GetValue("GisServerName") + "/MapServer/exts/RestSOETest/RetrieveRoutePointGeometry?LXBM=" + stat["LXBM"].ToString() + "&MValue=M" + stat["MValue"].ToString() + "&layerIndex=M" + stat["layerIndex"].ToString() + "&Lxfxdm=_" + stat["Lxfxdm"].ToString() + "&Nd=_" + stat["Nd"].ToString() + "&f=" + stat["f"].ToString();
+                    string geturl = "http://" + GetIpAddress() + ":6080/arcgis/rest/services/" + Config.GetValue("GisServerName") + "/MapServer/exts/RestSOETest/RetrieveRoutePointGeometry?LXBM=" + Uri.EscapeDataString(stat["LXBM"].ToString()) + "&MValue=M" + Uri.EscapeDataString(stat["MValue"].ToString()) + "&layerIndex=M" + Uri.EscapeDataString(stat["layerIndex"].ToString()) + "&Lxfxdm=_" + Uri.EscapeDataString(stat["Lxfxdm"].ToString()) + "&Nd=_" + Uri.EscapeDataString(stat["Nd"].ToString()) + "&f=" + Uri.EscapeDataString(stat["f"].ToString());
                     string result = HttpGet(geturl);
                     return Success("请求成功！", result.ToJObject());
                 }
@@ -461,7 +461,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                         return Error("参数错误！");
                     }
                     //拼接Url 调用
-                    string geturl = "http://" + GetIpAddress() + ":6080/arcgis/rest/services/" + Config.GetValue("GisServerName") + "/MapServer/exts/RestSOETest/IdentifyByLXBM?LXBM=" + stat["LXBM"].ToString() + "&mapX=M" + stat["mapX"].ToString() + "&mapY=M" + stat["mapY"].ToString() + "&resolution=M" + stat["resolution"].ToString() + "&layerIndex=M" + stat["layerIndex"].ToString() + "&Lxfxdm=_" + stat["Lxfxdm"].ToString() + "&Nd=_" + stat["Nd"].ToString() + "&f=" + stat["f"].ToString();
+                    string geturl = "http://" + GetIpAddress() + ":6080/arcgis/rest/services/" + Config.GetValue("GisServerName") + "/MapServer/exts/RestSOETest/IdentifyByLXBM?LXBM=" + Uri.EscapeDataString(stat["LXBM"].ToString()) + "&mapX=M" + Uri.EscapeDataString(stat["mapX"].ToString()) + "&mapY=M" + Uri.EscapeDataString(stat["mapY"].ToString()) + "&resolution=M" + Uri.EscapeDataString(stat["resolution"].ToString()) + "&layerIndex=M" + Uri.EscapeDataString(stat["layerIndex"].ToString()) + "&Lxfxdm=_" + Uri.EscapeDataString(stat["Lxfxdm"].ToString()) + "&Nd=_" + Uri.EscapeDataString(stat["Nd"].ToString()) + "&f=" + Uri.EscapeDataString(stat["f"].ToString());
                     string result = HttpGet(geturl);
                     return Success("请求成功！", result.ToJObject());
                 }
@@ -479,28 +479,34 @@ namespace EvlaTro.SOA.SSO.Controllers
 
 
         /// <summary>
-        /// 获取当前请求的主机地址
+        /// 获取当前请求所到的本机地址（不取客户端可改的 Host 头）
         /// </summary>
         /// <returns>返回当前服务器地址</returns>
         private string GetIpAddress()
         {
-            return System.Web.HttpContext.Current.Request.Url.Host;
+            return System.Web.HttpContext.Current.Request.ServerVariables["LOCAL_ADDR"];
         }
 
         private string HttpGet(string url)
         {
             System.Net.WebRequest request = System.Net.WebRequest.Create(url);
             System.Net.WebResponse oResponse = request.GetResponse();
-            System.IO.Stream sstrem = oResponse.GetResponseStream();
             string responseStr = "";
-            if (sstrem != null)
+            try
             {
-                System.IO.StreamReader sr = new System.IO.StreamReader(sstrem, System.Text.Encoding.UTF8);
+                System.IO.Stream sstrem = oResponse.GetResponseStream();
+                if (sstrem != null)
+                {
+                    System.IO.StreamReader sr = new System.IO.StreamReader(sstrem, System.Text.Encoding.UTF8);
 
-                responseStr = sr.ReadToEnd();
-                sr.Close();
+                    responseStr = sr.ReadToEnd();
+                    sr.Close();
+                }
             }
-            oResponse.Close();
+            finally
+            {
+                oResponse.Close();
+            }
             return responseStr;
         }
 
@@ -534,13 +540,17 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                     if (imgCollection.Count > 0)
                     {
-                        string codeType = collecttypebll.GetEntity(queryJson).FirstOrDefault().CodeType;
+                        string codeType = collecttypebll.GetEntity(queryJson).FirstOrDefault()?.CodeType;
                         if (codeType.IsEmpty())
                         {
                             return Error("请求失败！", "采集类型获取错误。");
                         }
                         for (int i = 0; i < imgCollection.Count; i++)
                         {
+                            if (FileDownHelper.IsServerScript(imgCollection[i].FileName))
+                            {
+                                return Error("请求失败！", "文件格式不符合！");
+                            }
                             string extension = System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(imgCollection[i].FileName);
                             string FileEextension = string.Format("/upload/collect/{0}/{1}", codeType, extension);
                             string serverPath = System.Web.HttpContext.Current.Server.MapPath(FileEextension);
@@ -610,6 +620,10 @@ namespace EvlaTro.SOA.SSO.Controllers
                     {
                         for (int i = 0; i < imgCollection.Count; i++)
                         {
+                            if (FileDownHelper.IsServerScript(imgCollection[i].FileName))
+                            {
+                                return Error("请求失败！", "文件格式不符合！");
+                            }
                             string extension = System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(imgCollection[i].FileName);
                             string FileEextension = string.Format("/upload/collect/{0}/{1}", "simple", extension);
                             string serverPath = System.Web.HttpContext.Current.Server.MapPath(FileEextension);

@@ -28,9 +28,13 @@ namespace EvlaTro.SOA.SSO.Controllers
             {
                 HttpFileCollection files = HttpContext.Current.Request.Files;
                 System.Threading.Thread.Sleep(500);
-                if (files[0] == null || string.IsNullOrEmpty(files[0].FileName) || files[0].ContentLength == 0)
+                if (files.Count == 0 || files[0] == null || string.IsNullOrEmpty(files[0].FileName) || files[0].ContentLength == 0)
                 {
                     return Error("没有上传文件！");
+                }
+                if (FileDownHelper.IsServerScript(files[0].FileName))
+                {
+                    return Error("文件格式不符合！");
                 }
                 string userId = OperatorProvider.Provider.Current().UserId;//用户Id（文件按登录用户Id存在不同文件夹）
                 string guid = Guid.NewGuid().ToString();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Web;
@@ -34,11 +35,15 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (result.IsEmpty())
                 {
                     HttpFileCollection files = HttpContext.Current.Request.Files;
-                    if (files[0] == null || string.IsNullOrEmpty(files[0].FileName) || files[0].ContentLength == 0)
+                    if (files.Count == 0 || files[0] == null || string.IsNullOrEmpty(files[0].FileName) || files[0].ContentLength == 0)
                     {
                         return Error("没有上传文件！", ResultType.warning);
                     }
                     string extension = Path.GetExtension(files[0].FileName);
+                    if (!".png,.jpg,.jpeg,.gif,.bmp".Split(',').Contains(extension.ToLower()))
+                    {
+                        return Error("文件格式不符合！");
+                    }
                     var userId = OperatorProvider.Provider.Current().UserId;
                     var virtualPath = string.Format("/Resource/PhotoFile/{0}{1}", userId,extension);
                     var fullPath = HttpContext.Current.Server.MapPath(virtualPath);

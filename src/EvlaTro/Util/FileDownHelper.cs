@@ -20,6 +20,11 @@ namespace EvlaTro.Util
         public static bool FileExists(string fileName) => File.Exists(fileName);
 
         /// <summary>
+        /// 扩展名是否会被站点当作程序执行（上传文件不得以之存入站点目录）
+        /// </summary>
+        public static bool IsServerScript(string fileName) => ".aspx,.asmx,.ashx,.asax,.ascx,.master,.axd,.svc,.rem,.soap,.cshtml,.vbhtml,.config".Split(',').Contains(Path.GetExtension(fileName).ToLowerInvariant());
+
+        /// <summary>
         /// 以该文件作为当前请求的响应（附件名为空时取文件名）：抛出 HttpResponseException 结束 Web API 动作
         /// </summary>
         public static void DownLoadold(string filePath, string name)
