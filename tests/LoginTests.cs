@@ -88,11 +88,14 @@ public class LoginTests
     [Fact]
     public void GetAuthority_lists_granted_modules_with_their_add_and_report_buttons()
     {
-        string userId = (string)Api.Login("admin")["data"]["userId"];
-        var modules = (JArray)Api.Get("Login/getAuthority", new { userId })["data"];
+        var admin = Api.Login("admin")["data"];
+        string userId = (string)admin["userId"], token = (string)admin["token"];
+        var modules = (JArray)Api.Get("Login/getAuthority", new { userId, token })["data"];
         Assert.Equal(new[] { "人工台帐:0:1:1", "机械台班:1:1:0", "设备管理:7:0:0" },
             modules.Select(m => $"{m["Name"]}:{m["Id"]}:{m["subAdd"]}:{m["subReport"]}").ToArray());
-        Assert.Empty((JArray)Api.Get("Login/getAuthority", new { userId = Guid.NewGuid().ToString() })["data"]);
+        Assert.Empty((JArray)Api.Get("Login/getAuthority", new { userId = Guid.NewGuid().ToString(), token })["data"]);
+        Assert.Equal("令牌不能为空！", (string)Api.Get("Login/getAuthority", new { userId })["info"]);
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, Api.Call(HttpMethod.Get, "Login/getModuleList", new { userId }).StatusCode);
     }
 
     [Fact]

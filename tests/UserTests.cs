@@ -122,6 +122,8 @@ public class UserTests
         Assert.Equal("签名", (string)Api.Ajax(Post, "User/SaveForm", null, new { token, UserId = id, Signature = "签名" })["data"]["Signature"]);
         Assert.Equal("签名", (string)Api.Get("User/GetFormJson", new { token, UserId = id })["data"]["Signature"]);
         Assert.Equal("当前账户不能重置密码！", (string)Api.Ajax(Post, "User/SaveRevisePassword", null, new { token, UserId = "System", Password = "x" })["info"]);
+        Assert.Equal("只能修改当前账户的密码！", (string)Api.Ajax(Post, "User/SaveRevisePassword", null, new { token = Api.NewSession().token, UserId = id, Password = "c33367701511b4f6020ec61ded352059" })["info"]);
+        Assert.Equal(Api.Password123456, Api.Scalar("select PassWord from M_T_Rule_Master where MasterId = @id", new { id }));
         Assert.Equal("操作成功。", (string)Api.Ajax(Post, "User/SaveRevisePassword", null, new { token, UserId = id, Password = "c33367701511b4f6020ec61ded352059" })["info"]);
         Assert.Equal("登录成功", (string)Api.Get("Login/CheckLogin", new { username = name, password = "654321", macadd = "m" })["info"]);
         Assert.Equal(1L, Convert.ToInt64(Api.Scalar("select count(*) from UserEntity u join M_T_Rule_Master m on m.MasterId = u.UserId and m.PassWord = u.Password where u.UserId = @id", new { id })));

@@ -377,12 +377,18 @@ namespace EvlaTro.SOA.SSO.Controllers
         [AjaxOnly(false)]
         public HttpResponseMessage getAuthority(string queryJson)
         {
+            HttpResponseMessage result = CheckQueryParams(queryJson);
+            if (!result.IsEmpty())
+            {
+                return result;
+            }
             JObject Item = JObject.Parse(queryJson);
             string userId = Item["userId"].ToString();
             var data = getModuleList(userId);
             return Success("请求成功！", data);
         }
 
+        [NonAction]
         public List<ModuleEntityInfo> getModuleList(string userId)
         {
             PermissionBLL permissionBLL = new PermissionBLL();
@@ -505,7 +511,7 @@ namespace EvlaTro.SOA.SSO.Controllers
             logEntity.CategoryId = 1;
             logEntity.Module = Util.Config.GetValue("SoftName");
             LogBLL.WriteLog(logEntity);
-            return Success("退出成功！");
+            return logEntity.ExecuteResult == 1 ? Success("退出成功！") : Error("请求失败！", logEntity.ExecuteResultJson);
         }
         #endregion
 

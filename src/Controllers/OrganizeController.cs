@@ -36,7 +36,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (response.IsEmpty())
                 {
                     var queryData = queryJson.ToJObject();
-                    string OrganizeId = queryData["OrganizeId"].ToString();
+                    string OrganizeId = queryData["OrganizeId"]?.ToString();
                     if (String.IsNullOrEmpty(OrganizeId))
                     {
                         OrganizeId = OperatorProvider.Provider.Current().CompanyId;
@@ -46,8 +46,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                     //移出当前机构的上级机构
                     if (data.Count() > 0)
                     {
-                        OrganizeEntity org = data.Where(t => t.OrganizeId == OrganizeId).First();
-                        if (data.Where(t => t.OrganizeId == org.ParentId).Any())
+                        OrganizeEntity org = data.Where(t => t.OrganizeId == OrganizeId).FirstOrDefault();
+                        if (org != null && data.Where(t => t.OrganizeId == org.ParentId).Any())
                         {
                             data.RemoveAll(t => t.OrganizeId == org.ParentId);
                         }
@@ -65,7 +65,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                         tree.isexpand = true;
                         tree.complete = true;
                         tree.hasChildren = hasChildren;
-                        if (OrganizeId.Equals(item.OrganizeId))
+                        if (item.OrganizeId == OrganizeId)
                         {
                             tree.parentId = "0";
                         }

@@ -510,6 +510,8 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                     if (id.ToString() == "System")
                         return Error("当前账户不能重置密码！");
+                    if (id.ToString() != OperatorProvider.Provider.Current().UserId)
+                        return Error("只能修改当前账户的密码！");
                     userBLL.SaveRevisePassword(id.ToString(), oldPwd.ToString());
                     return Success("操作成功。");
                 }
