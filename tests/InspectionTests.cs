@@ -52,15 +52,17 @@ public class InspectionTests
     public void GetMaster_sums_the_masters_records()
     {
         string m = NewMaster();
-        // the longest patrol of every run lies on 2024-05-06 (Drzcrq is taken over all records)
+        // this master's longest patrol lies on 2024-05-06 and again on 2024-05-12; another master's longer one is not his
         NewRecord(m, "2024-05-06", 600, 12.5m, 2);
         NewRecord(m, "2024-05-09", 60, 5m, 1);
+        NewRecord(m, "2024-05-12", 600);
+        NewRecord(NewMaster(), "2024-05-08", 900);
         var d = Call("GetMaster", new { token = T, ID = m })["data"];
         Assert.Equal(m, (string)d["ID"]);
-        Assert.Equal(3, (int)d["Xcts"]);
+        Assert.Equal(6, (int)d["Xcts"]);
         Assert.Equal(3, (int)d["Ajsl"]);
-        Assert.Equal(660, (int)d["Xczsc"]);
-        Assert.Equal(17.5m, (decimal)d["Xczlc"]);
+        Assert.Equal(1260, (int)d["Xczsc"]);
+        Assert.Equal(18.5m, (decimal)d["Xczlc"]);
         Assert.Equal(600, (int)d["Drzc"]);
         Assert.StartsWith("2024-05-06", (string)d["Drzcrq"]);
         Assert.Equal("参数错误！", (string)Call("GetMaster", new { token = T })["info"]);
@@ -232,7 +234,8 @@ public class InspectionTests
         Assert.Equal("编辑成功。", (string)Call("UpdateCase", new { token = T, ID = id, PictureUrls = "/b.png" })["info"]);
         var c = Call("GetCase", new { token = T, ID = id })["data"];
         Assert.Equal(("/b.png", record), ((string)c["PictureUrls"], (string)c["InspectionID"]));
-        Assert.Equal("编辑失败。", (string)Call("UpdateCase", new { token = T, ID = Guid.NewGuid() })["info"]);
+        var failed = Call("UpdateCase", new { token = T, ID = Guid.NewGuid() });
+        Assert.Equal(("编辑失败。", -3), ((string)failed["info"], (int)failed["code"]));
     }
 
     [Fact]
@@ -243,6 +246,8 @@ public class InspectionTests
         string id = (string)CasesOf(record).Single()["ID"];
         Assert.Equal("删除成功。", (string)Call("DeleteCase", new { token = T, ID = id })["info"]);
         Assert.Empty(CasesOf(record));
+        var again = Call("DeleteCase", new { token = T, ID = id });
+        Assert.Equal(("删除失败。", -3), ((string)again["info"], (int)again["code"]));
         Assert.Equal("查询无结果！", (string)Call("GetCase", new { token = T, ID = id })["data"]);
     }
 

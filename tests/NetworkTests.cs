@@ -87,6 +87,18 @@ public class NetworkTests
     }
 
     [Fact]
+    public void Section_shares_stay_empty_for_a_zero_total_and_an_empty_range_answers_no_rows()
+    {
+        string q = "z" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        foreach (var (x, jb, up) in new[] { (q, 1, (string)null), (q + "c", 2, q), (q + "k", 3, q + "c") })
+            Api.Scalar("insert into D_C_XZQH (Xzqh, Xzqhmc, Jb, Sjxzqh) values (@x, @x, @jb, @up)", new { x, jb, up });
+        Api.Scalar("insert into T_Road (Guid, Lxbm, Wzlxbm, Xzdj, Xzqh, Tjdw, Qdzh, Zdzh, Lc, Nd) values (uuid(), @q, @q, 'G', @k, @q, 0, 0, 0, 2024)", new { q, k = q + "k" });
+        Assert.Equal(JTokenType.Null, Data("Ld/GetLDSumList", new { Dqbh = q }).Single()["Gdlczb"].Type);
+        Assert.Equal(JTokenType.Null, Data("Ld/GetLd_TJDW_SumList", new { Dqbh = q }).Single()["zb"].Type);
+        Assert.Empty(Data("Ld/GetLd_TJDW_SumList", new { Nd = 2022 }));
+    }
+
+    [Fact]
     public void Section_reports_group_by_managing_unit_division_and_reporting_unit()
     {
         var n = net.Value;
@@ -149,9 +161,10 @@ public class NetworkTests
         string code = Guid.NewGuid().ToString("N");
         var saved = Api.Post("QL/SaveItemQl", new { token = net.Value.Token, strEntity = JsonConvert.SerializeObject(new { Qlbm = code, Qlmc = "新桥", Kjfl = "3" }) });
         Assert.Equal("操作成功。", (string)saved["info"]);
-        Assert.Equal("3", (string)Assert.Single(Data("QL/GetItemQl", new { Qlbm = code }, false))["Kjfl"]);
+        var page = Data("QL/GetItemQl", new { Qlbm = code, rows = 5, page = 1 }, false);
+        Assert.Equal(("3", 1), ((string)Assert.Single(page["rows"])["Kjfl"], (int)page["records"]));
         Api.Post("SD/SaveItemSD", new { token = net.Value.Token, strEntity = JsonConvert.SerializeObject(new { Sdbm = code, Sdmc = "新隧" }) });
-        Assert.Equal("新隧", (string)Assert.Single(Data("SD/GetItemSD", new { Sdbm = code }, false))["Sdmc"]);
+        Assert.Equal("新隧", (string)Assert.Single(Data("SD/GetItemSD", new { Sdbm = code }, false)["rows"])["Sdmc"]);
         Assert.Equal(-3, (int)Api.Post("QL/SaveItemQl", new { token = "none", strEntity = "{}" })["code"]);
     }
 
@@ -165,7 +178,7 @@ public class NetworkTests
         var body = new JObject { ["token"] = net.Value.Token, [codeColumn] = code, [nameColumn] = "一", ["Lxbm"] = "Y1", ["Zxzh"] = 1.5 };
         if (controller == "Road") body.Remove("Zxzh");
         string id = (string)Api.Post(controller + "/SaveForm", body)["data"]["Form_id"];
-        Assert.Equal("一", (string)Data(controller + "/GetListJson", new JObject { [codeColumn] = code }, false)[nameColumn]);
+        Assert.Equal("一", (string)Data(controller + "/GetListJson", new JObject { [codeColumn] = code }, false).Single()[nameColumn]);
         if (controller != "Road")
         {
             var page = Api.Ajax(HttpMethod.Get, controller + "/GetPageListJson", new { queryJson = "{\"" + codeColumn + "\":\"" + code + "\"}", rows = 10, page = 1 })["data"];
@@ -177,6 +190,8 @@ public class NetworkTests
         Assert.Equal(new[] { code, "二", "Y1" }, new[] { (string)read[codeColumn], (string)read[nameColumn], (string)read["Lxbm"] });
         Assert.Equal("删除成功。", (string)Api.Ajax(HttpMethod.Post, controller + "/RemoveForm", new { keyValue = id })["info"]);
         Assert.Equal(JTokenType.Null, Api.Ajax(HttpMethod.Get, controller + "/GetFormJson", new { keyValue = id })["data"].Type);
+        Api.Post(controller + "/SaveForm", body); Api.Post(controller + "/SaveForm", body);
+        Assert.Equal(2, Data(controller + "/GetListJson", new JObject { [codeColumn] = code }, false).Count());
     }
 
     [Fact]

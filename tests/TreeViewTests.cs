@@ -229,6 +229,8 @@ public class TreeViewTests
         Assert.Contains(n.C2, List(new { jb = "2" }).Select(x => (string)x["Xzqh"]));
         Assert.Equal(new[] { n.K11, n.K12 }, List(new { jb = "3", sjxzqh = n.C1 }).Select(x => (string)x["Xzqh"]).ToArray());
         Assert.Empty(List(new { sjxzqh = n.C1 }));
+        var county = Assert.Single(List(new { jb = "", sjxzqh = n.K11 }));
+        Assert.Equal((n.K11, "区划" + n.C1), ((string)county["Xzqh"], (string)county["Sjxzqhmc"]));
     }
 
     [Fact]

@@ -47,7 +47,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (result.IsEmpty())
                 {
                     var data = hdbll.GetList(queryJson);
-                    return Success("请求成功！", data.FirstOrDefault());
+                    return Success("请求成功！", data);
                 }
                 return result;
             }

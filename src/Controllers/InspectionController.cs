@@ -100,9 +100,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                                         select InspectionMasterID, DATEDIFF(DAY, MIN(InspectionDate), MAX(InspectionDate)) as Xcts, SUM(CaseNumber) as Ajsl
                                                    , SUM(DATEDIFF(MINUTE, InspectionBegin, InspectionEnd)) as Xczsc, SUM(InspectionMileage) as Xczlc,
                                                    MAX(DATEDIFF(MINUTE, InspectionBegin, InspectionEnd)) as Drzc,
-                                                   (select InspectionDate from T_Inspection_Record where DATEDIFF(MINUTE, InspectionBegin, InspectionEnd) =
-                                                   (select MAX(DATEDIFF(MINUTE, InspectionBegin, InspectionEnd)) from T_Inspection_Record) group by InspectionDate) as Drzcrq
-                                                   from T_Inspection_Record group by InspectionMasterID) b
+                                                   (select MIN(InspectionDate) from T_Inspection_Record where InspectionMasterID = r.InspectionMasterID and DATEDIFF(MINUTE, InspectionBegin, InspectionEnd) =
+                                                   (select MAX(DATEDIFF(MINUTE, InspectionBegin, InspectionEnd)) from T_Inspection_Record where InspectionMasterID = r.InspectionMasterID)) as Drzcrq
+                                                   from T_Inspection_Record r group by InspectionMasterID) b
                                 on a.ID = b.InspectionMasterID where a.ID = '{0}'";
 
                     var databaseLinkEntity = new DataBaseLinkService().GetEntity("3");//获取数据库链接
@@ -515,7 +515,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     {
                         var file = files[0];
 
-                        string uploadDir = string.Format("/upload/inspection/" + DateTime.Now.ToString("yyyyyMMddHHmmss"));
+                        string uploadDir = string.Format("/upload/inspection/" + DateTime.Now.ToString("yyyyyMMddHHmmss") + Guid.NewGuid().ToString("N"));
 
                         string localPath = HttpContext.Current.Server.MapPath(uploadDir);
 
@@ -772,7 +772,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     }
                     else
                     {
-                        return Success("插入失败。");
+                        return Error("插入失败。");
                     }
                 }
                 else
@@ -801,7 +801,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     }
                     else
                     {
-                        return Success("编辑失败。");
+                        return Error("编辑失败。");
                     }
                 }
                 else
@@ -830,7 +830,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     }
                     else
                     {
-                        return Success("删除失败。");
+                        return Error("删除失败。");
                     }
                 }
                 else

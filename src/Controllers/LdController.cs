@@ -60,11 +60,10 @@ namespace EvlaTro.SOA.SSO.Controllers
                     table.Columns.Add("Shzhilczb", typeof(System.String));
                     table.Columns.Add("Zhpulczb", typeof(System.String));
                     table.Columns.Add("Wlumianlczb", typeof(System.String));
-                    // A row whose Ldzlc is zero throws a DivideByZeroException, and a null or
-                    // non-numeric cell fails decimal.Parse; either one turns the whole response
-                    // into an error.
+                    // A row whose Ldzlc is zero has no shares; its share columns stay empty.
                     foreach (DataRow dr in table.Rows)
                     {
+                        if (decimal.Parse(dr["Ldzlc"].ToString()) == 0) continue;
                         // decimal.Parse uses the current culture, so the cell text must match the
                         // server's number format.
                         dr["Gdlczb"] = (decimal.Round(decimal.Parse(dr["Gdlc"].ToString()) / decimal.Parse(dr["Ldzlc"].ToString()) * 100, 2)).ToString() + "%";
@@ -197,12 +196,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                     // shares add up to about 100% apart from rounding.
                     DataTable table = ldbll.GetLd_TJDW_SumList(queryJson);
                     table.Columns.Add("zb", typeof(System.String));
-                    // SUM over an empty table gives DBNull and Convert.ToDecimal throws, so an
-                    // empty result becomes an error response; a total of zero throws in the loop
-                    // instead.
-                    decimal ldlcsum = Convert.ToDecimal(table.Compute("SUM(ldlc)", ""));
+                    // An empty result answers an empty table; with a total of zero the shares
+                    // stay empty.
+                    decimal ldlcsum = table.Rows.Count == 0 ? 0 : Convert.ToDecimal(table.Compute("SUM(ldlc)", ""));
                     foreach (DataRow dr in table.Rows)
                     {
+                        if (ldlcsum == 0) break;
                         // e.g. ldlc 30 with a column sum of 120 gives "25.00%".
                         dr["zb"] = (decimal.Round(decimal.Parse(dr["ldlc"].ToString()) / ldlcsum * 100, 2)).ToString() + "%";
                     }

@@ -292,11 +292,11 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (taskReturn.IsEmpty())
                 {
                     Stopwatch watch = CommonHelper.TimerStart();
-                    // Paging values are read from the same queryJson that is handed to GetList.
+                    // Paging values are read from the same queryJson that is handed to GetPageList.
                     var pagination = GetQueryPagination(queryJson);
                     // A new QLBLL instance is created per call, separate from the Ql_BLL field
                     // used by the statistics actions.
-                    var data = new QLBLL().GetList(queryJson);
+                    var data = new QLBLL().GetPageList(pagination, queryJson);
                     var returnData = new
                     {
                         total = pagination.total,
@@ -305,8 +305,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                         costtime = CommonHelper.TimerEnd(watch),
                         rows = data
                     };
-                    // The response body is the list returned by GetList.
-                    return Success("请求成功！", data);
+                    // The response body is the page with its paging values.
+                    return Success("请求成功！", returnData);
                 }
                 else
                 {

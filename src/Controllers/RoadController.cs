@@ -26,7 +26,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (result.IsEmpty())
                 {
                     var data = ldbll.GetList(queryJson);
-                    return Success("请求成功！", data.FirstOrDefault());
+                    return Success("请求成功！", data);
                 }
                 return result;
             }

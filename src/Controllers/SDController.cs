@@ -47,9 +47,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (taskReturn.IsEmpty())
                 {
                     Stopwatch watch = CommonHelper.TimerStart();
-                    // Paging values come from the same queryJson that is handed to GetList.
+                    // Paging values come from the same queryJson that is handed to GetPageList.
                     var pagination = GetQueryPagination(queryJson);
-                    var data = sdbll.GetList(queryJson);
+                    var data = sdbll.GetPageList(pagination, queryJson);
                     var returnData = new
                     {
                         total = pagination.total,
@@ -58,8 +58,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                         costtime = CommonHelper.TimerEnd(watch),
                         rows = data
                     };
-                    // The response body is the list returned by GetList.
-                    return Success("请求成功！", data);
+                    // The response body is the page with its paging values.
+                    return Success("请求成功！", returnData);
                 }
                 else
                 {

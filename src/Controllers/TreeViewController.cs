@@ -600,7 +600,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     List<D_C_XZQH> res = new List<D_C_XZQH>();
                     // If jb or theme is absent, the response is still a success with an empty
                     // list, not an error.
-                    if (!jb.IsEmpty() && !theme.IsEmpty())
+                    if (jb != null && !theme.IsEmpty())
                     {
                         if (jb.ToString() == "1")
                         {
@@ -618,9 +618,8 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                             // When the region found is not top level, its parent is looked up by
                             // Sjxzqh so that the parent's name can be filled into Sjxzqhmc. If no
-                            // region matches sjxzqh, res[0] throws, and the catch block turns that
-                            // into an error response rather than an empty list.
-                            if (res[0].Jb != "1")
+                            // region matches sjxzqh, the list stays empty.
+                            if (res.Count > 0 && res[0].Jb != "1")
                             {
                                 //返回区划名称
                                 List<D_C_XZQH> tmp = treeViewManageBLL.SelectAllXzqh(theme.ToString()).Where(t => t.Xzqh == res[0].Sjxzqh).ToList();
