@@ -1,4 +1,4 @@
--- 用户组、功能权限、首页字段规则、用户管养单位、角色、计划项目等级类型（issue 3）
+-- 用户组、功能权限、首页字段规则、用户管养单位、角色、计划项目等级类型
 USE evlatro;
 
 CREATE TABLE M_T_Rule_GroupManager (

@@ -37,7 +37,7 @@ INSERT INTO CodeEntity (Dmbs, Dm, Dmmc) VALUES
   ('101', '1', '国道'), ('101', '2', '省道'), ('101', '3', '县道'), ('101', '4', '乡道'), ('101', '5', '村道'),
   ('102', '1', '高速公路'), ('102', '2', '一级公路'), ('102', '3', '二级公路'), ('102', '4', '三级公路'), ('102', '5', '四级公路'), ('102', '10', '等外公路');
 
--- 全部路段（issue 5 的路段基础表 T_Road）：Ldjsdj 路段技术等级，Tbdw3 / Tbdw3mc 为所在区县及其名称
+-- 全部路段（db/05_trees.sql 的路段基础表 T_Road）：Ldjsdj 路段技术等级，Tbdw3 / Tbdw3mc 为所在区县及其名称
 CREATE VIEW T_V_RoadAll AS
   SELECT r.*, r.Jsdj AS Ldjsdj, x.Xzqh3 AS Tbdw3, x.Xzqh3mc AS Tbdw3mc
   FROM T_Road r LEFT JOIN D_V_XZQH_PATH x ON x.Xzqh3 = r.Xzqh;

@@ -1,4 +1,4 @@
--- 路网统计与资产表单（issue 7）
+-- 路网统计与资产表单
 -- T_Road 加：Tjdw 统计单位（D_C_TJDW），Nd 年度
 -- T_Bridge 加：Tjdw 统计单位；Kjfl 跨径分类（1 特大桥、2 大桥、3 中桥、4 小桥）；Synx 使用年限（1 永久、2 半永久、3 临时）
 --   （评定等级在 T_BridgeEvaluate，见 db/10_map.sql）

@@ -1,4 +1,4 @@
--- 年报表单（issue 8）：各表单的报表行（dqbh 为填报单位）与项目类别代码表
+-- 年报表单：各表单的报表行（dqbh 为填报单位）与项目类别代码表
 USE evlatro;
 
 CREATE TABLE D_M_GLMDJTDQK (

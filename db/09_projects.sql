@@ -1,4 +1,4 @@
--- 项目、我的文件、流程待办/已办、数据采集（issue 9）
+-- 项目、我的文件、流程待办/已办、数据采集
 USE evlatro;
 
 -- ProjType：RoadTrans 路政、RoadRepair 养护小修、RoadCountry 县道、Bridge 桥梁、Protection 防护、Disaster 沿线灾害

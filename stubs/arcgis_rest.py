@@ -1,4 +1,4 @@
-# Stand-in for ArcGIS Server REST with the RestSOETest extension that AppController calls on <request host>:6080.
+# Stand-in for ArcGIS Server REST with the RestSOETest extension that AppController calls on the server's own address, port 6080.
 # GET /arcgis/rest/services/<service>/MapServer/exts/RestSOETest/RetrieveRoutePointGeometry?LXBM=&MValue=M<km>&layerIndex=M<n>&Lxfxdm=_<d>&Nd=_<year>&f=json
 #   -> the point at that mileage on the route, interpolated along its vertices (x, y, m).
 # GET .../IdentifyByLXBM?LXBM=&mapX=M<x>&mapY=M<y>&resolution=M<r>&layerIndex=M<n>&Lxfxdm=_<d>&Nd=_<year>&f=json
