@@ -231,7 +231,7 @@ namespace EvlaTro.SOA.SSO.Controllers
             //列表为空时返回 null
             if (list.Count() < 1) return null;
             //查询字典表中EnabledStatus状态
-            IEnumerable<M_T_Rule_Index> dick = _mapManagerBll.SelectAllActionIndexDisable("{\"theme\":3}");
+            IEnumerable<M_T_Rule_Index> ruleIndexes = _mapManagerBll.SelectAllActionIndexDisable("{\"theme\":3}");
             DataTable dt = list.AsDataTable();
 
             //获取实体内的所有属性
@@ -239,7 +239,7 @@ namespace EvlaTro.SOA.SSO.Controllers
             for (int j = 0; j < properties.Length; j++)
             {
                 PropertyInfo property = properties[j];
-                IList<M_T_Rule_Index> selectList = dick.Where(t => t.PropertyType == property.Name && t.IndexName == IndexName).ToList();
+                IList<M_T_Rule_Index> selectList = ruleIndexes.Where(t => t.PropertyType == property.Name && t.IndexName == IndexName).ToList();
                 M_T_Rule_Index model = selectList.FirstOrDefault();
                 if (model != null)
                 {
@@ -494,10 +494,10 @@ namespace EvlaTro.SOA.SSO.Controllers
             string responseStr = "";
             try
             {
-                System.IO.Stream sstrem = oResponse.GetResponseStream();
-                if (sstrem != null)
+                System.IO.Stream responseStream = oResponse.GetResponseStream();
+                if (responseStream != null)
                 {
-                    System.IO.StreamReader sr = new System.IO.StreamReader(sstrem, System.Text.Encoding.UTF8);
+                    System.IO.StreamReader sr = new System.IO.StreamReader(responseStream, System.Text.Encoding.UTF8);
 
                     responseStr = sr.ReadToEnd();
                     sr.Close();
