@@ -551,12 +551,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                             {
                                 return Error("请求失败！", "文件格式不符合！");
                             }
-                            string extension = System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(imgCollection[i].FileName);
-                            string FileEextension = string.Format("/upload/collect/{0}/{1}", codeType, extension);
-                            string serverPath = System.Web.HttpContext.Current.Server.MapPath(FileEextension);
+                            string fileName = System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(imgCollection[i].FileName);
+                            string virtualPath = string.Format("/upload/collect/{0}/{1}", codeType, fileName);
+                            string serverPath = System.Web.HttpContext.Current.Server.MapPath(virtualPath);
                             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(serverPath));
                             imgCollection[i].SaveAs(serverPath);
-                            photoUrls += FileEextension + ";";
+                            photoUrls += virtualPath + ";";
                             if (geomFromText.IsEmpty())
                             {
                                 if (i == 0)//第一张作为解析的Wkt格式
@@ -624,9 +624,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                             {
                                 return Error("请求失败！", "文件格式不符合！");
                             }
-                            string extension = System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(imgCollection[i].FileName);
-                            string FileEextension = string.Format("/upload/collect/{0}/{1}", "simple", extension);
-                            string serverPath = System.Web.HttpContext.Current.Server.MapPath(FileEextension);
+                            string fileName = System.Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(imgCollection[i].FileName);
+                            string virtualPath = string.Format("/upload/collect/{0}/{1}", "simple", fileName);
+                            string serverPath = System.Web.HttpContext.Current.Server.MapPath(virtualPath);
                             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(serverPath));
                             imgCollection[i].SaveAs(serverPath);
                             if (geomFromText.IsEmpty())
@@ -638,7 +638,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                                 }
                                 else if (!mediaUrls.IsEmpty() && i == 1)
                                 {
-                                    mediaUrls = FileEextension;
+                                    mediaUrls = virtualPath;
                                     continue;
                                 }
                             }
@@ -646,12 +646,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                             {
                                 if (!mediaUrls.IsEmpty() && i == 0)
                                 {
-                                    mediaUrls = FileEextension;
+                                    mediaUrls = virtualPath;
                                     continue;
                                 }
                             }
                             //其余文件计入照片列表
-                            photoUrls += FileEextension + ";";
+                            photoUrls += virtualPath + ";";
                         }
                         if (photoUrls.Length > 0)
                         {
