@@ -55,8 +55,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                         if (resMessage.IsEmpty())
                         {
                             //Action Grant = 1006  功能权限
-                            var v = ruleBLL.SelectAllActionByMasterId(queryJson).Where(t => t.ActionTypeid.Equals(1006)).AsEnumerable();
-                            return Success("请求成功！", v);
+                            var actions = ruleBLL.SelectAllActionByMasterId(queryJson).Where(t => t.ActionTypeid.Equals(1006));
+                            return Success("请求成功！", actions);
                         }
                         else { return resMessage; }
                 }
@@ -885,12 +885,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage resMessage = CheckQueryParams(queryJson);
                 if (resMessage.IsEmpty())
                 {
-                    JObject getted = queryJson.ToJObject();
-                    if (getted["PositionId"].IsEmpty())
+                    JObject stat = queryJson.ToJObject();
+                    if (stat["PositionId"].IsEmpty())
                     {
                         return Error("参数错误！");
                     }
-                    appManageBLL.PositionRemoveForm(getted["PositionId"].ToString());
+                    appManageBLL.PositionRemoveForm(stat["PositionId"].ToString());
                     return Success("取消收藏成功。");
                 }
                 else
@@ -913,15 +913,15 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var getted = queryJson.ToJObject();
-                if (getted["LoginName"].IsEmpty() || getted["Telephone"].IsEmpty() || getted["MasterName"].IsEmpty()
-                    || getted["PassWord"].IsEmpty() || getted["Dept"].IsEmpty() || getted["MacAdd"].IsEmpty())
+                var stat = queryJson.ToJObject();
+                if (stat["LoginName"].IsEmpty() || stat["Telephone"].IsEmpty() || stat["MasterName"].IsEmpty()
+                    || stat["PassWord"].IsEmpty() || stat["Dept"].IsEmpty() || stat["MacAdd"].IsEmpty())
                 {
                     return Error("请求失败！", "参数异常！");
                 }
                 M_T_Rule_Master userMan = queryJson.ToObject<M_T_Rule_Master>();
-                IEnumerable<M_T_Rule_Master> ss = ruleBLL.SelectAllMasterByLoginName(new JObject(new JProperty("loginName", userMan.LoginName)).ToString());
-                if (!ss.IsEmpty())
+                IEnumerable<M_T_Rule_Master> sameLoginMasters = ruleBLL.SelectAllMasterByLoginName(new JObject(new JProperty("loginName", userMan.LoginName)).ToString());
+                if (!sameLoginMasters.IsEmpty())
                 {
                     return Error("注册失败！", "登录名已存在！");
                 }
