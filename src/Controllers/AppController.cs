@@ -785,7 +785,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     HttpResponseMessage resMessage = CheckQueryParams(queryJson);
                     if (resMessage.IsEmpty())
                     {
-                        var stat = queryJson.ToJObject();
                         IEnumerable<M_Base_Messages> list = appManageBLL.GetMessagesList(queryJson);
                         return Success("请求成功！", list);
                     }
@@ -846,7 +845,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     HttpResponseMessage resMessage = CheckQueryParams(queryJson);
                     if (resMessage.IsEmpty())
                     {
-                        var stat = queryJson.ToJObject();
                         IEnumerable<M_Base_Position> list = appManageBLL.GetPositionList(queryJson);
                         return Success("请求成功！", list);
                     }
