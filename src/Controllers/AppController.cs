@@ -832,7 +832,7 @@ namespace EvlaTro.SOA.SSO.Controllers
         #endregion
 
 
-        #region MyRegion
+        #region 收藏
         /// <summary>
         /// 获取收藏列表
         /// </summary>
