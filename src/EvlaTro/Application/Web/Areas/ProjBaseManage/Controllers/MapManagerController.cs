@@ -61,8 +61,8 @@ namespace EvlaTro.Application.Web.Areas.ProjBaseManage.Controllers
                         var data = dataItemCache.GetMapCodeList();
                         return Success("请求成功！", data);
                     }
-                    var data1 = dataItemCache.GetMapCodeList(JsonData["dmbs"].ToString());
-                    return Success("请求成功！", data1);
+                    var dmbsCodes = dataItemCache.GetMapCodeList(JsonData["dmbs"].ToString());
+                    return Success("请求成功！", dmbsCodes);
                 }
                 return check;
             }
@@ -94,9 +94,7 @@ namespace EvlaTro.Application.Web.Areas.ProjBaseManage.Controllers
                 HttpResponseMessage check = CheckQueryParams(queryJson);
                 if (check.IsEmpty())
                 {
-                    var JsonData = queryJson.ToJObject();
                     // The whole JSON is forwarded, so the BLL decides which keys filter the areas.
-                    // The parsed JsonData is not used here.
                     var data = _mapManagerBll.GetAreaListJB4(queryJson);
 
                     return Success("请求成功！", data);
