@@ -570,8 +570,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                     }
 
 
-                    var isOk = collectitembll.SaveFormCollect(queryJson, geomFromText, photoUrls);
-                    return Success("请求成功！", isOk);
+                    var entityId = collectitembll.SaveFormCollect(queryJson, geomFromText, photoUrls);
+                    return Success("请求成功！", entityId);
                 }
                 else
                 {
