@@ -145,19 +145,19 @@ namespace EvlaTro.Application.Web.Areas.BaseManage.Controllers
                     System.Web.HttpRequest request = System.Web.HttpContext.Current.Request;
                     // The whole request body is read as UTF-8 JSON. TextExplain comes from here,
                     // not from queryJson.
-                    Byte[] byts = new Byte[request.InputStream.Length];
-                    request.InputStream.Read(byts, 0, byts.Length);
-                    string text = Encoding.UTF8.GetString(byts).ToString();
-                    JObject JsonData2 = text.ToJObject();
+                    Byte[] bodyBytes = new Byte[request.InputStream.Length];
+                    request.InputStream.Read(bodyBytes, 0, bodyBytes.Length);
+                    string text = Encoding.UTF8.GetString(bodyBytes);
+                    JObject bodyJson = text.ToJObject();
                     // An empty TextExplain throws, so the catch below returns it as an error
                     // response.
-                    if (JsonData2["TextExplain"].IsEmpty())
+                    if (bodyJson["TextExplain"].IsEmpty())
                     {
                         throw (new Exception("文字说明不能为空!"));
                     }
                     else
                     {
-                        text = JsonData2["TextExplain"].ToString();
+                        text = bodyJson["TextExplain"].ToString();
                     }
                     // The entity's other fields come from the query JSON. TextExplain is replaced
                     // with the value taken from the request body.
@@ -198,14 +198,12 @@ namespace EvlaTro.Application.Web.Areas.BaseManage.Controllers
                     }
                     //文件名称
                     string fileGuid = Guid.NewGuid().ToString();
-                    // 获取文件大小
-                    int size = file.ContentLength;
                     //保存路径
-                    string filePath = fileGuid + Path.GetExtension(file.FileName);
+                    string fileName = fileGuid + Path.GetExtension(file.FileName);
                     // The extension keeps its uploaded case, while the check above compares it
                     // lowercased. "Photo.JPG" passes and is stored as
                     // "/upload/plan/Pic/<guid>.JPG".
-                    string fileurl = string.Format("/upload/plan/{0}/{1}", "Pic", filePath);
+                    string fileurl = string.Format("/upload/plan/{0}/{1}", "Pic", fileName);
                     string serverPath = HttpContext.Current.Server.MapPath(fileurl); // 文件所在服务器位置
                     // The directory is created on every upload. Directory.CreateDirectory does
                     // nothing when it already exists.
