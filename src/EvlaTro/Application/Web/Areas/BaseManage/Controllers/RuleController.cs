@@ -586,7 +586,6 @@ namespace EvlaTro.Application.Web.Areas.BaseManage.Controllers
                 if (responseMsg.IsEmpty())
                 {
                     string old_pwd = JObject.Parse(queryJson)["OldPassWord"].ToString();//输入的原密码进行MD5加密，然后跟数据库的密码进行对比
-                    RuleBLL ruleBLL = new RuleBLL();
                     if (ruleBLL.MasterLogin(t.LoginName, Md5Helper.MD5(old_pwd,32)).IsEmpty())
                     {
                         return Error("账户验证失败或者参数提交错误！");
