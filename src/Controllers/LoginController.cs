@@ -156,10 +156,10 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 #region 单点登录信息
                 MobileBLL mobileBLL = new MobileBLL();
-                IEnumerable<MobileEntity> ie = mobileBLL.GetListByUserId(loginUser.MasterId.ToString() ?? "");
-                if (ie != null && ie.Count() > 0)
+                IEnumerable<MobileEntity> mobileEntities = mobileBLL.GetListByUserId(loginUser.MasterId.ToString() ?? "");
+                if (mobileEntities != null && mobileEntities.Count() > 0)
                 {
-                    foreach (MobileEntity userOnLine in ie)
+                    foreach (MobileEntity userOnLine in mobileEntities)
                     {
                         if (userOnLine.LoginType == "0")
                         {
@@ -181,11 +181,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 mobileBLL.SaveForm(null, mobileEntity);
                 #endregion
 
-                OrganizeBLL organizeBLL = new OrganizeBLL();
-                DepartmentBLL departmentBLL = new DepartmentBLL();
-                RoleBLL roleBLL = new RoleBLL();
-
-                loginResp.token = tokenValue.ToString();
+                loginResp.token = tokenValue;
                 loginResp.userId = loginUser.MasterId.ToString() ?? "";
                 loginResp.companyId = loginUser.MasterName;
                 loginResp.departmentId = loginUser.Dept;
@@ -314,10 +310,10 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 #region 单点登录信息
                 MobileBLL mobileBLL = new MobileBLL();
-                IEnumerable<MobileEntity> ie = mobileBLL.GetListByUserId(loginUser.MasterId.ToString() ?? "");
-                if (ie != null && ie.Count() > 0)
+                IEnumerable<MobileEntity> mobileEntities = mobileBLL.GetListByUserId(loginUser.MasterId.ToString() ?? "");
+                if (mobileEntities != null && mobileEntities.Count() > 0)
                 {
-                    foreach (MobileEntity userOnLine in ie)
+                    foreach (MobileEntity userOnLine in mobileEntities)
                     {
                         if (userOnLine.LoginType == "1")
                         {
@@ -339,11 +335,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 mobileBLL.SaveForm(null, mobileEntity);
                 #endregion
 
-                OrganizeBLL organizeBLL = new OrganizeBLL();
-                DepartmentBLL departmentBLL = new DepartmentBLL();
-                RoleBLL roleBLL = new RoleBLL();
-
-                loginResp.token = tokenValue.ToString();
+                loginResp.token = tokenValue;
                 loginResp.userId = loginUser.MasterId.ToString() ?? "";
                 loginResp.companyId = loginUser.MasterName;
                 loginResp.departmentId = loginUser.Dept;
@@ -382,8 +374,8 @@ namespace EvlaTro.SOA.SSO.Controllers
             {
                 return result;
             }
-            JObject Item = JObject.Parse(queryJson);
-            string userId = Item["userId"].ToString();
+            JObject para = JObject.Parse(queryJson);
+            string userId = para["userId"].ToString();
             var data = getModuleList(userId);
             return Success("请求成功！", data);
         }
