@@ -456,17 +456,17 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             UserEntity userEntity = strUserEntity.ToObject<UserEntity>();
             ModuleFormInstanceEntity moduleFormInstanceEntity = strModuleFormInstanceEntity.ToObject<ModuleFormInstanceEntity>();
-            string[] percentArray = new string[] { };
+            string[] projectIds = new string[] { };
             if (!string.IsNullOrEmpty(projects))
             {
-                percentArray = projects.Split(',');
+                projectIds = projects.Split(',');
             }
             string newkeyValue = userBLL.SaveForm(keyValue, userEntity);
             moduleFormInstanceEntity.ObjectId = newkeyValue;
             moduleFormInstanceBll.SaveEntity(FormInstanceId, moduleFormInstanceEntity);
             projectAUZBLL.RemoveForm(newkeyValue);
             ProjectAUZEntity projectAUZEntity = null;
-            foreach (string item in percentArray)
+            foreach (string item in projectIds)
             {
                 if (projectAUZEntity == null)
                     projectAUZEntity = new ProjectAUZEntity();
@@ -502,8 +502,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     JObject jObject = JObject.Parse(data);
                     var id = jObject["UserId"];
-                    var oldPwd = jObject["Password"];
-                    if (id.IsEmpty() || oldPwd.IsEmpty())
+                    var password = jObject["Password"];
+                    if (id.IsEmpty() || password.IsEmpty())
                     {
                         return Error("参数错误！");
                     }
@@ -512,7 +512,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                         return Error("当前账户不能重置密码！");
                     if (id.ToString() != OperatorProvider.Provider.Current().UserId)
                         return Error("只能修改当前账户的密码！");
-                    userBLL.SaveRevisePassword(id.ToString(), oldPwd.ToString());
+                    userBLL.SaveRevisePassword(id.ToString(), password.ToString());
                     return Success("操作成功。");
                 }
                 return response;
