@@ -49,10 +49,10 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var fullPath = HttpContext.Current.Server.MapPath(virtualPath);
                     Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
                     files[0].SaveAs(fullPath);
-                    var UserEntity = new UserEntity();
-                    UserEntity.UserId = userId;
-                    UserEntity.HeadIcon = virtualPath;
-                    userBLL.SaveForm(UserEntity.UserId, UserEntity);
+                    var userEntity = new UserEntity();
+                    userEntity.UserId = userId;
+                    userEntity.HeadIcon = virtualPath;
+                    userBLL.SaveForm(userEntity.UserId, userEntity);
                     return Success("上传成功。", virtualPath);
                 }
                 return result;
