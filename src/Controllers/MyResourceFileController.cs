@@ -74,12 +74,11 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
                 if (HttpResponseMessage.IsEmpty())
                 {
-                    JObject jpTemp = JObject.Parse(queryJson);
-                    object folderId = jpTemp["folderId"];
+                    JObject queryData = JObject.Parse(queryJson);
                     string userId = OperatorProvider.Provider.Current().UserId;
-                    jpTemp.Add(new JProperty("userId", userId));
+                    queryData.Add(new JProperty("userId", userId));
 
-                    IEnumerable<MyFileInfoEntity> data = fileInfoBLL.GetList(jpTemp.ToJson());
+                    IEnumerable<MyFileInfoEntity> data = fileInfoBLL.GetList(queryData.ToJson());
 
                     DataTable resvalue = SetWFProcess("FileId", data.AsDataTable());
                     return Success("请求成功", resvalue);
@@ -102,12 +101,11 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
                 if (HttpResponseMessage.IsEmpty())
                 { 
-                    JObject jpTemp = JObject.Parse(queryJson);
-                    object folderId = jpTemp["folderId"];
+                    JObject queryData = JObject.Parse(queryJson);
                     string userId = OperatorProvider.Provider.Current().UserId;
-                    jpTemp.Add(new JProperty("userId", userId));
+                    queryData.Add(new JProperty("userId", userId));
 
-                    IEnumerable<MyFileInfoEntity> data = fileInfoBLL.GetSearchList(jpTemp.ToJson());
+                    IEnumerable<MyFileInfoEntity> data = fileInfoBLL.GetSearchList(queryData.ToJson());
 
                     return Success("请求成功", data);
                 }
@@ -262,12 +260,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
                 if (HttpResponseMessage.IsEmpty())
                 {
-                    JObject jpTemp = JObject.Parse(queryJson);
-                    object fId = jpTemp["FileId"];
-                    object fName = jpTemp["FileType"];
-                    if (!fId.IsEmpty() && !fName.IsEmpty())
+                    JObject queryData = JObject.Parse(queryJson);
+                    object fId = queryData["FileId"];
+                    object fType = queryData["FileType"];
+                    if (!fId.IsEmpty() && !fType.IsEmpty())
                     {
-                        if ("folder".Equals(fName.ToString().ToLower()))
+                        if ("folder".Equals(fType.ToString().ToLower()))
                         {
                             fileFolderBLL.RestoreFile(fId.ToString());
                         }
@@ -302,15 +300,14 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
                 if (HttpResponseMessage.IsEmpty())
                 {
-                    EntityModel bulider = new EntityModel();
-                    MyFileFolderEntity entity = bulider.QueryJsonToMyFileFolderEntity(queryJson);
+                    EntityModel entityModel = new EntityModel();
+                    MyFileFolderEntity entity = entityModel.QueryJsonToMyFileFolderEntity(queryJson);
 
-                    JObject jpTemp = JObject.Parse(queryJson);
                     object fId = entity.FolderId;
-                    object fName = entity.FolderType;
-                    if (!fId.IsEmpty() && !fName.IsEmpty())
+                    object fType = entity.FolderType;
+                    if (!fId.IsEmpty() && !fType.IsEmpty())
                     {
-                        if ("folder".Equals(fName.ToString().ToLower()))
+                        if ("folder".Equals(fType.ToString().ToLower()))
                         {
                             fileFolderBLL.RemoveForm(fId.ToString());
                         }
@@ -363,13 +360,13 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
                 if (HttpResponseMessage.IsEmpty())
                 {
-                    EntityModel bulider = new EntityModel();
-                    MyFileFolderEntity entity = bulider.QueryJsonToMyFileFolderEntity(queryJson);
+                    EntityModel entityModel = new EntityModel();
+                    MyFileFolderEntity entity = entityModel.QueryJsonToMyFileFolderEntity(queryJson);
                     if (entity.FolderId.IsEmpty())
                     {
                         entity.FolderId = string.Empty;
                     }
-                    fileFolderBLL.SaveForm(entity.FolderId.ToString(), entity);
+                    fileFolderBLL.SaveForm(entity.FolderId, entity);
                     return Success("操作成功。");
                 }
                 else
