@@ -46,8 +46,8 @@ namespace EvlaTro.SOA.SSO.Controllers
             {
                 // An empty result from CheckQueryParams means the query passed; anything else is
                 // already a complete response and is returned unchanged.
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     var data = qlbll.GetQlSumList(queryJson);
 
@@ -143,7 +143,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -166,8 +166,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     // This action returns the grouped table exactly as the business layer builds
                     // it, with no share columns added.
@@ -176,7 +176,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -198,8 +198,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     // Like the other grouping actions, this returns raw counts only. Any
                     // percentages have to be computed by the caller.
@@ -208,7 +208,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -229,15 +229,15 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     var data = qlbll.GetQl_TJDW_SumList(queryJson);
                     return Success("请求成功！", data);
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -258,15 +258,15 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     var data = qlbll.GetQl_XZQH_SumList(queryJson);
                     return Success("请求成功！", data);
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -288,8 +288,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     Stopwatch watch = CommonHelper.TimerStart();
                     // Paging values are read from the same queryJson that is handed to GetPageList.
@@ -310,7 +310,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -335,8 +335,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 // The bound model is serialized back to JSON so it can pass through the same
                 // CheckQueryParams validation as the query-string actions.
                 string res = JsonHelper.GetJson<Models.QL>(obj);
-                var taskReturn = CheckQueryParams(res);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(res);
+                if (response.IsEmpty())
                 {
                     // The entity is read from the strEntity property of the serialized model. If
                     // that property is missing, the indexer yields null and the ToString call
@@ -349,7 +349,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)

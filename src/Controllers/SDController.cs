@@ -43,8 +43,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                var taskReturn = CheckQueryParams(queryJson);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     Stopwatch watch = CommonHelper.TimerStart();
                     // Paging values come from the same queryJson that is handed to GetPageList.
@@ -63,7 +63,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -88,8 +88,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 // The bound model is serialized to JSON so that CheckQueryParams validates it the
                 // same way as a query string.
                 string res = JsonHelper.GetJson<Models.SD>(obj);
-                var taskReturn = CheckQueryParams(res);
-                if (taskReturn.IsEmpty())
+                var response = CheckQueryParams(res);
+                if (response.IsEmpty())
                 {
                     // The entity comes from the strEntity property. If it is absent, the ToString
                     // call throws and the catch returns an error response.
@@ -100,7 +100,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return taskReturn;
+                    return response;
                 }
             }
             catch (Exception ex)
