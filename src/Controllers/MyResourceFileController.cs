@@ -31,8 +31,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     string userId = OperatorProvider.Provider.Current().UserId;
                     IEnumerable<MyFileFolderEntity> data = fileFolderBLL.GetList(userId);
@@ -58,7 +58,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -71,8 +71,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     JObject queryData = JObject.Parse(queryJson);
                     string userId = OperatorProvider.Provider.Current().UserId;
@@ -85,7 +85,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -98,8 +98,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 { 
                     JObject queryData = JObject.Parse(queryJson);
                     string userId = OperatorProvider.Provider.Current().UserId;
@@ -111,7 +111,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -124,8 +124,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 { 
                     string userId = OperatorProvider.Provider.Current().UserId;
 
@@ -135,7 +135,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -148,8 +148,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 { 
                     string userId = OperatorProvider.Provider.Current().UserId;
 
@@ -159,7 +159,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -172,8 +172,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 { 
                     string userId = OperatorProvider.Provider.Current().UserId;
 
@@ -183,7 +183,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -196,8 +196,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 { 
                     string userId = OperatorProvider.Provider.Current().UserId;
 
@@ -207,7 +207,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -220,8 +220,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 { 
                     string userId = OperatorProvider.Provider.Current().UserId;
 
@@ -231,7 +231,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -257,8 +257,8 @@ namespace EvlaTro.SOA.SSO.Controllers
         {
             try
             {
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     JObject queryData = JObject.Parse(queryJson);
                     object fId = queryData["FileId"];
@@ -283,7 +283,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -297,8 +297,8 @@ namespace EvlaTro.SOA.SSO.Controllers
             try
             {
                 string queryJson = JsonHelper.GetJson(obj);
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     EntityModel entityModel = new EntityModel();
                     MyFileFolderEntity entity = entityModel.QueryJsonToMyFileFolderEntity(queryJson);
@@ -325,7 +325,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
@@ -357,8 +357,8 @@ namespace EvlaTro.SOA.SSO.Controllers
             try
             {
                 string queryJson = JsonHelper.GetJson(obj);
-                HttpResponseMessage HttpResponseMessage = CheckQueryParams(queryJson);
-                if (HttpResponseMessage.IsEmpty())
+                HttpResponseMessage response = CheckQueryParams(queryJson);
+                if (response.IsEmpty())
                 {
                     EntityModel entityModel = new EntityModel();
                     MyFileFolderEntity entity = entityModel.QueryJsonToMyFileFolderEntity(queryJson);
@@ -371,7 +371,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 else
                 {
-                    return HttpResponseMessage;
+                    return response;
                 }
             }
             catch (Exception ex)
