@@ -18,7 +18,6 @@ namespace EvlaTro.SOA.SSO.Controllers
     public class DepartmentController : ApiControllerBase
     {
         OrganizeCache organizeCache = new OrganizeCache();
-        OrganizeBLL organizeBLL = new OrganizeBLL();
         DepartmentBLL departmentBLL = new DepartmentBLL();
         DepartmentCache departmentCache = new DepartmentCache();
 
