@@ -1,4 +1,4 @@
-// Namespaces InspectionController imports that hold no type of their own yet
+// Namespaces InspectionController imports that hold no type of their own
 namespace EvlaTro.Application.Busines.TableStructure { }
 namespace EvlaTro.Application.Entity.LogManage { }
 namespace EvlaTro.Application.Service.BasisManage { }
