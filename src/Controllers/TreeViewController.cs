@@ -724,9 +724,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     // The business layer gets queryJson as a string. Any exception it throws,
                     // including one from parsing, comes back as an error response.
-                    List<D_V_ALLLD> waresSpaceList = treeViewManageBLL.SelectAllld(queryJson);
+                    List<D_V_ALLLD> list = treeViewManageBLL.SelectAllld(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -747,9 +747,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_V_QL> waresSpaceList = treeViewManageBLL.SelectQl(queryJson);
+                    List<D_V_QL> list = treeViewManageBLL.SelectQl(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -770,9 +770,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_V_HD> waresSpaceList = treeViewManageBLL.SelectHd(queryJson);
+                    List<D_V_HD> list = treeViewManageBLL.SelectHd(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -793,9 +793,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_V_SD> waresSpaceList = treeViewManageBLL.SelectSd(queryJson);
+                    List<D_V_SD> list = treeViewManageBLL.SelectSd(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -817,9 +817,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_V_DK> waresSpaceList = treeViewManageBLL.SelectDk(queryJson);
+                    List<D_V_DK> list = treeViewManageBLL.SelectDk(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -843,9 +843,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     // Lookup by GUID and the lookup by Xzdm below both return a list, so a missing
                     // record yields an empty list rather than an error.
-                    List<D_V_XZ> waresSpaceList = treeViewManageBLL.SelectXzByGuid(queryJson);
+                    List<D_V_XZ> list = treeViewManageBLL.SelectXzByGuid(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -867,9 +867,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_V_XZ> waresSpaceList = treeViewManageBLL.SelectXzByXzdm(queryJson);
+                    List<D_V_XZ> list = treeViewManageBLL.SelectXzByXzdm(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -892,9 +892,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     // Code-table lookups all follow one shape: validate the query string, pass it
                     // through unchanged, and wrap the list in the success envelope.
-                    List<D_C_XZCSSDX> waresSpaceList = treeViewManageBLL.SelectAllXzcssdx(queryJson);
+                    List<D_C_XZCSSDX> list = treeViewManageBLL.SelectAllXzcssdx(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -916,9 +916,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_C_XZBSYTGLYY> waresSpaceList = treeViewManageBLL.SelectAllXzbsytglyy(queryJson);
+                    List<D_C_XZBSYTGLYY> list = treeViewManageBLL.SelectAllXzbsytglyy(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -939,9 +939,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_C_TDXZ> waresSpaceList = treeViewManageBLL.SelectAllTdxz(queryJson);
+                    List<D_C_TDXZ> list = treeViewManageBLL.SelectAllTdxz(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -962,9 +962,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_C_XZTDWZ> waresSpaceList = treeViewManageBLL.SelectAllXztdwz(queryJson);
+                    List<D_C_XZTDWZ> list = treeViewManageBLL.SelectAllXztdwz(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -986,9 +986,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_C_LXXZDJ> waresSpaceList = treeViewManageBLL.SelectAllLxxzdj(queryJson);
+                    List<D_C_LXXZDJ> list = treeViewManageBLL.SelectAllLxxzdj(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -1009,9 +1009,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_C_TDFX> waresSpaceList = treeViewManageBLL.SelectAllTdfx(queryJson);
+                    List<D_C_TDFX> list = treeViewManageBLL.SelectAllTdfx(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -1031,9 +1031,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage rm = CheckQueryParams(queryJson);
                 if (rm.IsEmpty())
                 {
-                    List<D_C_TJDW> waresSpaceList = treeViewManageBLL.SelectAllTjdw(queryJson);
+                    List<D_C_TJDW> list = treeViewManageBLL.SelectAllTjdw(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
@@ -1057,9 +1057,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                     // This list goes through SelectXzqh with the raw query.
                     // GetXZQHListForTreeByXzqhJb instead filters SelectAllXzqh in memory by level
                     // or parent.
-                    List<D_C_XZQH> waresSpaceList = treeViewManageBLL.SelectXzqh(queryJson);
+                    List<D_C_XZQH> list = treeViewManageBLL.SelectXzqh(queryJson);
 
-                    return Success("请求成功！", waresSpaceList);
+                    return Success("请求成功！", list);
                 }
                 else
                 {
