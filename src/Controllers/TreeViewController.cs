@@ -137,8 +137,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var NodeJb = jo["NodeJb"];
                     var theme = jo["theme"];
                     var dqbh = jo["dqbh"];
-                    var Xzdj = jo["Xzdj"];
-                    var bmmc = jo["bmmc"];
 
                     List<D_TreeNode> res = new List<D_TreeNode>();
                     if (!NodeJb.IsEmpty() && !theme.IsEmpty() && !dqbh.IsEmpty())
@@ -185,9 +183,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var NodeJb = jo["NodeJb"];
                     var theme = jo["theme"];
                     var dqbh = jo["dqbh"];
-                    var Jsdj = jo["Jsdj"];
-                    var xzdj = jo["xzdj"];
-                    var bmmc = jo["bmmc"];
 
                     List<D_TreeNode> res = new List<D_TreeNode>();
                     if (!NodeJb.IsEmpty() && !theme.IsEmpty() && !dqbh.IsEmpty())
@@ -236,10 +231,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var NodeJb = jo["NodeJb"];
                     var theme = jo["theme"];
                     var dqbh = jo["dqbh"];
-                    var pzlx = jo["pzlx"];
-                    var Lmlx = jo["Lmlx"];
-                    var xzdj = jo["xzdj"];
-                    var bmmc = jo["bmmc"];
 
                     List<D_TreeNode> res = new List<D_TreeNode>();
                     if (!NodeJb.IsEmpty() && !theme.IsEmpty() && !dqbh.IsEmpty())
@@ -293,13 +284,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var NodeJb = jo["NodeJb"];
                     var theme = jo["theme"];
                     var dqbh = jo["dqbh"];
-                    var Gydw1 = jo["Gydw1"];
-                    var Gydw2 = jo["Gydw2"];
-                    var Gydw3 = jo["Gydw3"];
-                    var Gydw4 = jo["Gydw4"];
-                    var Gydw5 = jo["Gydw5"];
-                    var Xzdj = jo["Xzdj"];
-                    var Bmmc = jo["Bmmc"];
 
                     List<D_TreeNode> res = new List<D_TreeNode>();
                     if (!NodeJb.IsEmpty() && !theme.IsEmpty() && !dqbh.IsEmpty())
@@ -473,13 +457,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var NodeJb = jo["NodeJb"];
                     var theme = jo["theme"];
                     var dqbh = jo["dqbh"];
-                    var Gydw1 = jo["Gydw1"];
-                    var Gydw2 = jo["Gydw2"];
-                    var Gydw3 = jo["Gydw3"];
-                    var Gydw4 = jo["Gydw4"];
-                    var Gydw5 = jo["Gydw5"];
-                    var Xzdj = jo["Xzdj"];
-                    var Bmmc = jo["Bmmc"];
 
                     List<D_TreeNode> res = new List<D_TreeNode>();
                     if (!NodeJb.IsEmpty() && !theme.IsEmpty() && !dqbh.IsEmpty())
@@ -669,9 +646,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var NodeJb = jo["NodeJb"];
                     var theme = jo["theme"];
                     var dqbh = jo["dqbh"];
-                    var Gydw1 = jo["Gydw1"];
-                    var Gydw2 = jo["Gydw2"];
-                    var Gydw3 = jo["Gydw3"];
 
                     List<D_TreeNode> res = new List<D_TreeNode>();
                     if (!NodeJb.IsEmpty() && !theme.IsEmpty() && !dqbh.IsEmpty())
