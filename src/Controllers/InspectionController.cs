@@ -175,12 +175,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    var pamListEntity = queryJson.ToObject<InspectionMasterEntity>();
-                    pamListEntity.ID = Guid.NewGuid(); //用户ID
+                    var entity = queryJson.ToObject<InspectionMasterEntity>();
+                    entity.ID = Guid.NewGuid(); //用户ID
 
-                    if (this.bll.InsertMaster(pamListEntity) == 1)
+                    if (this.bll.InsertMaster(entity) == 1)
                     {
-                        return Success("插入成功。", pamListEntity);
+                        return Success("插入成功。", entity);
                     }
                     else
                     {
@@ -206,8 +206,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    var pamListEntity = queryJson.ToObject<InspectionMasterEntity>();
-                    if (this.bll.DeleteMaster(pamListEntity) == 1)
+                    var entity = queryJson.ToObject<InspectionMasterEntity>();
+                    if (this.bll.DeleteMaster(entity) == 1)
                     {
                         return Success("删除成功。");
                     }
@@ -497,10 +497,10 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    var pamListEntity = queryJson.ToObject<InspectionRecordEntity>();
+                    var entity = queryJson.ToObject<InspectionRecordEntity>();
                     try
                     {
-                        Guid temp = Guid.Parse(pamListEntity.InspectionMasterID);
+                        Guid temp = Guid.Parse(entity.InspectionMasterID);
                     }
                     catch
                     {
@@ -526,13 +526,13 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                         imgStr = File.ReadAllText(localPath);
 
-                        pamListEntity.GeomFromText = imgStr;
+                        entity.GeomFromText = imgStr;
                     }
                     else 
                     {
                         return Error("插入失败。", "未上传坐标文件");
                     }
-                    if (this.bll.InsertRecord(pamListEntity) == 1)
+                    if (this.bll.InsertRecord(entity) == 1)
                     {
                         return Success("插入成功。");
                     }
@@ -726,7 +726,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    var pamListEntity = queryJson.ToObject<InspectionCaseEntity>();
+                    var entity = queryJson.ToObject<InspectionCaseEntity>();
 
                     var files = HttpContext.Current.Request.Files; // 获取文件
 
@@ -762,11 +762,11 @@ namespace EvlaTro.SOA.SSO.Controllers
                             imgStr = imgStr.Substring(0, imgStr.Length - 1);
                         }
 
-                        pamListEntity.PictureUrls = imgStr;
+                        entity.PictureUrls = imgStr;
                     }
 
 
-                    if (this.bll.InsertCase(pamListEntity) == 1)
+                    if (this.bll.InsertCase(entity) == 1)
                     {
                         return Success("插入成功。");
                     }
@@ -794,8 +794,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    var pamListEntity = queryJson.ToObject<InspectionCaseEntity>();
-                    if (this.bll.UpdateCase(pamListEntity) == 1)
+                    var entity = queryJson.ToObject<InspectionCaseEntity>();
+                    if (this.bll.UpdateCase(entity) == 1)
                     {
                         return Success("编辑成功。");
                     }
@@ -823,8 +823,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    var pamListEntity = queryJson.ToObject<InspectionCaseEntity>();
-                    if (this.bll.DeleteCase(pamListEntity) == 1)
+                    var entity = queryJson.ToObject<InspectionCaseEntity>();
+                    if (this.bll.DeleteCase(entity) == 1)
                     {
                         return Success("删除成功。");
                     }
