@@ -565,12 +565,12 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var Leadership = jEntity["Leadership"];
 
                     string[] IDs = ID.ToString().Split(',');
-                    List<InspectionRecordEntity> pam = new List<InspectionRecordEntity>();
+                    List<InspectionRecordEntity> records = new List<InspectionRecordEntity>();
                     foreach (string s in IDs)
                     {
-                        pam.Add(new InspectionRecordEntity { ID = Guid.Parse(s), Leadership = Leadership.ToString() });
+                        records.Add(new InspectionRecordEntity { ID = Guid.Parse(s), Leadership = Leadership.ToString() });
                     }
-                    if (this.bll.CheckRecord(pam) == IDs.Length)//检查是否全是成功的
+                    if (this.bll.CheckRecord(records) == IDs.Length)//检查是否全是成功的
                     {
                         return Success("审核成功。");
                     }
