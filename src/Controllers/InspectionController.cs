@@ -509,24 +509,24 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                     var files = HttpContext.Current.Request.Files; // 获取文件
 
-                    var imgStr = "";
+                    var geomText = "";
 
                     if (files.Count > 0)
                     {
                         var file = files[0];
 
-                        string uploadDir = string.Format("/upload/inspection/" + DateTime.Now.ToString("yyyyyMMddHHmmss") + Guid.NewGuid().ToString("N"));
+                        string virtualPath = string.Format("/upload/inspection/" + DateTime.Now.ToString("yyyyyMMddHHmmss") + Guid.NewGuid().ToString("N"));
 
-                        string localPath = HttpContext.Current.Server.MapPath(uploadDir);
+                        string localPath = HttpContext.Current.Server.MapPath(virtualPath);
 
                         // 检查文件夹
                         System.IO.Directory.CreateDirectory(Path.GetDirectoryName(localPath));
 
                         file.SaveAs(localPath);
 
-                        imgStr = File.ReadAllText(localPath);
+                        geomText = File.ReadAllText(localPath);
 
-                        entity.GeomFromText = imgStr;
+                        entity.GeomFromText = geomText;
                     }
                     else 
                     {
@@ -744,17 +744,17 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                         for (int i = 0; i < files.Count; i++)
                         {
-                            var otherName = Guid.NewGuid().ToString("N") + Path.GetExtension(files[i].FileName);
+                            var fileName = Guid.NewGuid().ToString("N") + Path.GetExtension(files[i].FileName);
 
-                            var otherDir = string.Format("/upload/inspection/{0}", otherName);
+                            var virtualPath = string.Format("/upload/inspection/{0}", fileName);
 
-                            var localpath = HttpContext.Current.Server.MapPath(otherDir);
+                            var localpath = HttpContext.Current.Server.MapPath(virtualPath);
                             // 检查文件夹
                             Directory.CreateDirectory(Path.GetDirectoryName(localpath));
 
                             files[i].SaveAs(localpath);
 
-                            imgStr = imgStr + otherDir + ";";
+                            imgStr = imgStr + virtualPath + ";";
                         }
 
                         if (imgStr.Length > 0)
