@@ -500,7 +500,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                     var entity = queryJson.ToObject<InspectionRecordEntity>();
                     try
                     {
-                        Guid temp = Guid.Parse(entity.InspectionMasterID);
+                        Guid.Parse(entity.InspectionMasterID);
                     }
                     catch
                     {
@@ -882,7 +882,6 @@ namespace EvlaTro.SOA.SSO.Controllers
                 HttpResponseMessage _response = CheckQueryParams(queryJson);
                 if (_response.IsEmpty())
                 {
-                    Stopwatch sw = CommonHelper.TimerStart();
                     var jEntity = queryJson.ToJObject();
                     var Dqbh = jEntity["Dqbh"];
 
