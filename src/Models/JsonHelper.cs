@@ -16,10 +16,10 @@ namespace EvlaTro.SOA.SSO.Models
         {
             // This uses DataContractJsonSerializer, not Json.NET. Without [DataContract], every
             // public read/write member is written, and member names are used as given.
-            DataContractJsonSerializer json = new DataContractJsonSerializer(typeof(T));
+            DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(T));
             using (MemoryStream stream = new MemoryStream())
             {
-                json.WriteObject(stream, obj);
+                serializer.WriteObject(stream, obj);
                 // The stream holds UTF-8 bytes, so the JSON is decoded with the same encoding.
                 string szJson = Encoding.UTF8.GetString(stream.ToArray()); return szJson;
             }
