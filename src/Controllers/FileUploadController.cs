@@ -38,11 +38,9 @@ namespace EvlaTro.SOA.SSO.Controllers
                 }
                 string userId = OperatorProvider.Provider.Current().UserId;//用户Id（文件按登录用户Id存在不同文件夹）
                 string guid = Guid.NewGuid().ToString();
-                int filesize = files[0].ContentLength;
-                string FileEextension = Path.GetExtension(files[0].FileName);
+                string fileExtension = Path.GetExtension(files[0].FileName);
                 string uploadDate = DateTime.Now.ToString("yyyyMMdd");
-                string token = HttpContext.Current.Server.MapPath(HttpContext.Current.Request.ApplicationPath.ToString());
-                string virtualPath = string.Format("~/Resource/UploadFile/" + type + "/{0}/{1}/{2}{3}", userId, uploadDate, guid, FileEextension);//虚拟路径
+                string virtualPath = string.Format("~/Resource/UploadFile/" + type + "/{0}/{1}/{2}{3}", userId, uploadDate, guid, fileExtension);//虚拟路径
                 string fullFileName = Path.GetFullPath(HttpContext.Current.Server.MapPath(virtualPath));//存储地址
                 string uploadRoot = Path.GetFullPath(HttpContext.Current.Server.MapPath("~/Resource/UploadFile/"));
                 if (!uploadRoot.EndsWith(Path.DirectorySeparatorChar.ToString()))
