@@ -100,27 +100,27 @@ namespace EvlaTro.SOA.SSO.Controllers.ProjBaseManage
             {
                 // The bound object is serialized back to JSON so the same parameter check used by
                 // the GET actions can run on it, and so its fields can be read through JObject.
-                var theObjectString = JsonHelper.GetJson(obj);
+                var queryJson = JsonHelper.GetJson(obj);
 
-                var checkResult = CheckQueryParams(theObjectString);
+                var checkResult = CheckQueryParams(queryJson);
                 if (checkResult.IsEmpty())
                 {
 
                     //反序列化
-                    var jobj = JObject.Parse(theObjectString);
+                    var jobj = JObject.Parse(queryJson);
 
-                    var theStrChildEntitys = jobj["strChildEntitys"];
-                    var theTheme = jobj["theme"];
+                    var childEntitys = jobj["strChildEntitys"];
+                    var theme = jobj["theme"];
 
                     // A missing or empty strChildEntitys yields "参数错误！" and nothing is updated.
-                    if (!theStrChildEntitys.IsEmpty())
+                    if (!childEntitys.IsEmpty())
                     {
                         // The child array is re-read from its JSON text into D_M_GLLHQK records
                         // before being passed on.
-                        var childObj = theStrChildEntitys.ToString().ToList<D_M_GLLHQK>();
-                        // If theme is absent from the JSON, theTheme is null and ToString throws;
+                        var childList = childEntitys.ToString().ToList<D_M_GLLHQK>();
+                        // If theme is absent from the JSON, its token is null and ToString throws;
                         // the catch then returns "请求失败！".
-                        L_M_GLLHQKBLL.Update(childObj, theTheme.ToString());
+                        L_M_GLLHQKBLL.Update(childList, theme.ToString());
                         return Success("操作成功。");
                     }
 
