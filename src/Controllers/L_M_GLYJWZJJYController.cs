@@ -99,18 +99,18 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                     // The fields are read from the re-serialized JSON, so they depend on the
                     // model's property names.
-                    JObject o = JObject.Parse(queryJson);
-                    var t1 = o["strChildEntitys"];
-                    var t2 = o["theme"];
+                    JObject jo = JObject.Parse(queryJson);
+                    var childEntitys = jo["strChildEntitys"];
+                    var theme = jo["theme"];
 
                     // An empty or missing strChildEntitys is rejected with a parameter error
                     // before anything is written.
-                    if (!t1.IsEmpty())
+                    if (!childEntitys.IsEmpty())
                     {
-                        List<Data_Class.D_M_GLYJWZJJY> list2 = Util.Json.ToList<Data_Class.D_M_GLYJWZJJY>(t1.ToString());
-                        // The theme is passed as text; if it is missing, t2 is null and ToString
+                        List<Data_Class.D_M_GLYJWZJJY> list = Util.Json.ToList<Data_Class.D_M_GLYJWZJJY>(childEntitys.ToString());
+                        // The theme is passed as text; if it is missing, theme is null and ToString
                         // throws, which becomes the generic failure response.
-                        bll.Update(list2, t2.ToString());
+                        bll.Update(list, theme.ToString());
                         return this.Success("操作成功。");
                     }
                     else
