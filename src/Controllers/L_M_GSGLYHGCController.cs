@@ -195,14 +195,14 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 // The bound model is serialized back to JSON so that the same parameter check used
                 // on GET query strings can run on the posted body.
-                var ObjString = JsonHelper.GetJson<L_M_GSGLYHGC>(obj);
-                var cp = CheckQueryParams(ObjString);
+                var queryJson = JsonHelper.GetJson<L_M_GSGLYHGC>(obj);
+                var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
 
                     // The checked text is parsed again so that strEntity and theme can be picked
                     // out by name.
-                    JObject contentObj = JObject.Parse(ObjString);
+                    JObject contentObj = JObject.Parse(queryJson);
                     var objdr = contentObj["strEntity"];
                     var objTheme = contentObj["theme"]; //当前主题
                     // Without strEntity there is nothing to update, so a parameter error is

@@ -125,13 +125,13 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 // The model is serialized so that the shared parameter check can run on the posted
                 // body.
-                var ObjString = JsonHelper.GetJson<L_M_PTGLJSZK>(obj);
-                var cp = CheckQueryParams(ObjString);
+                var queryJson = JsonHelper.GetJson<L_M_PTGLJSZK>(obj);
+                var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
 
                     // The body is parsed again to reach strChildEntitys and theme by name.
-                    JObject contentObj = JObject.Parse(ObjString);
+                    JObject contentObj = JObject.Parse(queryJson);
                     var objChildEntitys = contentObj["strChildEntitys"];
                     var objTheme = contentObj["theme"]; //当前主题
                     // Without child rows a parameter error is returned and nothing is written.

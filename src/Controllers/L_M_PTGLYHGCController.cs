@@ -119,12 +119,12 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 // The model is serialized so that the shared parameter check can run on the body
                 // text.
-                var ObjString = JsonHelper.GetJson<L_M_PTGLYHGC>(obj);
-                var cp = CheckQueryParams(ObjString);
+                var queryJson = JsonHelper.GetJson<L_M_PTGLYHGC>(obj);
+                var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
 
-                    JObject contentObj = JObject.Parse(ObjString);
+                    JObject contentObj = JObject.Parse(queryJson);
                     var objChildEntitys = contentObj["strChildEntitys"];
                     var objTheme = contentObj["theme"]; //当前主题
                     // An empty strChildEntitys gives a parameter error and the business layer is

@@ -115,12 +115,12 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 // Remove takes the entity in the posted body rather than an id in the query, so it
                 // goes through the same check and parse steps as Save.
-                var ObjString = JsonHelper.GetJson<L_M_PTGSGXGLFWSSMX>(obj);
-                var cp = CheckQueryParams(ObjString);
+                var queryJson = JsonHelper.GetJson<L_M_PTGSGXGLFWSSMX>(obj);
+                var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
 
-                    JObject contentObj = JObject.Parse(ObjString);
+                    JObject contentObj = JObject.Parse(queryJson);
                     var objdr = contentObj["strEntity"];
                     var objTheme = contentObj["theme"]; //当前主题
                     // An empty strEntity gives a parameter error and nothing is deleted.
@@ -175,12 +175,12 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 // The model is serialized so that the shared parameter check can run on the posted
                 // body.
-                var ObjString = JsonHelper.GetJson<L_M_PTGSGXGLFWSSMX>(obj);
-                var cp = CheckQueryParams(ObjString);
+                var queryJson = JsonHelper.GetJson<L_M_PTGSGXGLFWSSMX>(obj);
+                var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
 
-                    JObject contentObj = JObject.Parse(ObjString);
+                    JObject contentObj = JObject.Parse(queryJson);
                     var objdr = contentObj["strEntity"];
                     var objTheme = contentObj["theme"]; //当前主题
                     // Without strEntity a parameter error is returned and nothing is saved.

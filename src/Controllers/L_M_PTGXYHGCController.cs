@@ -166,12 +166,12 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                 // The model is serialized so that the shared parameter check can run on the body
                 // text.
-                var ObjString = JsonHelper.GetJson<L_M_PTGXYHGC>(obj);
-                var cp = CheckQueryParams(ObjString);
+                var queryJson = JsonHelper.GetJson<L_M_PTGXYHGC>(obj);
+                var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
 
-                    JObject contentObj = JObject.Parse(ObjString);
+                    JObject contentObj = JObject.Parse(queryJson);
                     var objdr = contentObj["strEntity"];
                     var objTheme = contentObj["theme"]; //当前主题
                     // An empty strEntity gives a parameter error and no update is made.
