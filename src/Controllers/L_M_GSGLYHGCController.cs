@@ -27,7 +27,7 @@ namespace EvlaTro.SOA.SSO.Controllers
         /// Web API builds a new controller for each request, so each request works with its own
         /// business-layer instance.
         /// </summary>
-        L_M_GSGLYHGC_BLL L_M_GSGLYHGC = new L_M_GSGLYHGC_BLL();
+        L_M_GSGLYHGC_BLL L_M_GSGLYHGC_BLL = new L_M_GSGLYHGC_BLL();
         /// <summary>
         /// 检查信用汇报中的企业数据在公用数据库中有没有信用评级数据，有的话结搅和记录结果，没有的话记录失败(2014-10-21)
         /// </summary>
@@ -49,7 +49,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     // The true or false decision is made entirely in the business layer. It is
                     // sent back as the data of a success reply.
-                    bool IsClear = L_M_GSGLYHGC.IsInputGSGLYHGC(queryJson);
+                    bool IsClear = L_M_GSGLYHGC_BLL.IsInputGSGLYHGC(queryJson);
                     return Success("请求成功！", IsClear);
 
                 }
@@ -81,7 +81,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
-                    Data_Class.D_M_GSGLYHGC result = L_M_GSGLYHGC.SelectGsglyhgc(queryJson);
+                    Data_Class.D_M_GSGLYHGC result = L_M_GSGLYHGC_BLL.SelectGsglyhgc(queryJson);
                     return Success("请求成功！", result);
 
                 }
@@ -115,7 +115,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
-                    List<Data_Class.D_M_GSGLYHGC> result = L_M_GSGLYHGC.SelectAllGsglyhgcByDqbh_bssj(queryJson);
+                    List<Data_Class.D_M_GSGLYHGC> result = L_M_GSGLYHGC_BLL.SelectAllGsglyhgcByDqbh_bssj(queryJson);
                     return Success("请求成功！", result);
 
                 }
@@ -148,7 +148,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 var cp = CheckQueryParams(queryJson);
                 if (cp.IsEmpty())
                 {
-                    List<Data_Class.D_M_GSGLYHGC> result = L_M_GSGLYHGC.SelectAllGsglyhgcByDqbh(queryJson);
+                    List<Data_Class.D_M_GSGLYHGC> result = L_M_GSGLYHGC_BLL.SelectAllGsglyhgcByDqbh(queryJson);
                     return Success("请求成功！", result);
 
                 }
@@ -212,7 +212,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                         Data_Class.D_M_GSGLYHGC sourceData = Util.Json.ToObject<Data_Class.D_M_GSGLYHGC>(objdr.ToString());
 
                         // The current theme goes along as a string, separate from the entity.
-                        L_M_GSGLYHGC.UpdateGsglyhgc(sourceData, objTheme.ToString());
+                        L_M_GSGLYHGC_BLL.UpdateGsglyhgc(sourceData, objTheme.ToString());
                         return Success("操作成功。");
                     }
                     else

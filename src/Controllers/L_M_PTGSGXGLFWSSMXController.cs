@@ -25,7 +25,7 @@ namespace EvlaTro.SOA.SSO.Controllers
         /// <summary>
         /// 普通管理施工、协助管理，服务、设施和资产管理明细（2014-11-29）
         /// </summary>
-        L_M_PTGSGXGLFWSSMX_BLL L_M_PTGSGXGLFWSSMX = new L_M_PTGSGXGLFWSSMX_BLL();
+        L_M_PTGSGXGLFWSSMX_BLL L_M_PTGSGXGLFWSSMX_BLL = new L_M_PTGSGXGLFWSSMX_BLL();
 
         /// <summary>
         /// 普通管理施工、协助管理，服务、设施和资产管理明细明细（2014-12-1）
@@ -44,7 +44,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     // Both reads return lists. No match gives an empty list inside a success
                     // reply.
-                    List<Data_Class.D_M_PTGSGXGLFWSSMX> result = L_M_PTGSGXGLFWSSMX.SelectPtgsgxglfwssmx(queryJson);
+                    List<Data_Class.D_M_PTGSGXGLFWSSMX> result = L_M_PTGSGXGLFWSSMX_BLL.SelectPtgsgxglfwssmx(queryJson);
                     return Success("请求成功！", result);
 
                 }
@@ -79,7 +79,7 @@ namespace EvlaTro.SOA.SSO.Controllers
                 {
                     // This is the same reply shape as the query above, but the business layer
                     // filters by the Guid carried in queryJson.
-                    List<Data_Class.D_M_PTGSGXGLFWSSMX> result = L_M_PTGSGXGLFWSSMX.SelectPtgsgxglfwssmxByGuid(queryJson);
+                    List<Data_Class.D_M_PTGSGXGLFWSSMX> result = L_M_PTGSGXGLFWSSMX_BLL.SelectPtgsgxglfwssmxByGuid(queryJson);
                     return Success("请求成功！", result);
 
                 }
@@ -130,7 +130,7 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                         // The whole entity is passed to the delete, so the business layer chooses
                         // which of its fields identify the row.
-                        L_M_PTGSGXGLFWSSMX.DeletePtgsgxglfwssmx(sourceData, objTheme.ToString());
+                        L_M_PTGSGXGLFWSSMX_BLL.DeletePtgsgxglfwssmx(sourceData, objTheme.ToString());
                         return Success("操作成功。");
                     }
                     else
@@ -190,7 +190,7 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                         // The controller makes the same call for new and existing rows. Choosing
                         // between adding and changing happens in the business layer.
-                        L_M_PTGSGXGLFWSSMX.SavePtgsgxglfwssmx(sourceData, objTheme.ToString());
+                        L_M_PTGSGXGLFWSSMX_BLL.SavePtgsgxglfwssmx(sourceData, objTheme.ToString());
                         return Success("操作成功。");
                     }
                     else
