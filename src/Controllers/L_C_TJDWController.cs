@@ -93,8 +93,8 @@ namespace EvlaTro.SOA.SSO.Controllers
 
                     // Only a single unit object is returned, so the caller gets one unit for the
                     // given number.
-                    Data_Class.D_C_TJDW list = l_C_TJDW_BLL.SelectTJDWByDqbh(queryJson);
-                    return Success("请求成功！", list);
+                    Data_Class.D_C_TJDW entity = l_C_TJDW_BLL.SelectTJDWByDqbh(queryJson);
+                    return Success("请求成功！", entity);
                 }
                 else
                 {

@@ -32,9 +32,8 @@ namespace EvlaTro.SOA.SSO.Controllers
                 if (response.IsEmpty())
                 {
 
-                    // The result is a single record even though the variable is named list.
-                    Data_Class.D_M_GLMDJTDQK list = L_M_GLMDJTDQK_BLL.SelectGlmdjtdqkByDqbh_Tjhj(queryJson);
-                    return Success("请求成功！", list);
+                    Data_Class.D_M_GLMDJTDQK entity = L_M_GLMDJTDQK_BLL.SelectGlmdjtdqkByDqbh_Tjhj(queryJson);
+                    return Success("请求成功！", entity);
                 }
                 else
                 {
