@@ -89,7 +89,7 @@ namespace EvlaTro.Application.Busines.BaseManage
         /// <summary>
         /// 修改用户状态：键 masterId、WhetherToEnable
         /// </summary>
-        public int updateMasterSate(string queryJson)
+        public int UpdateMasterState(string queryJson)
         {
             JObject query = queryJson.ToJObject();
             return masterRepository.ExecuteBySql("update M_T_Rule_Master set WhetherToEnable = @state, UpdateDate = now() where MasterId = @masterId", new { state = (int?)query["WhetherToEnable"], masterId = Key(queryJson, "masterId") });

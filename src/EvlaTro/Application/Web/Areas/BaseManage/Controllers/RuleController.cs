@@ -648,7 +648,7 @@ namespace EvlaTro.Application.Web.Areas.BaseManage.Controllers
                 queryJson.ToJObject();
                 if (responseMsg.IsEmpty())
                 {
-                    ruleBLL.updateMasterSate(queryJson);
+                    ruleBLL.UpdateMasterState(queryJson);
                     return Success("请求成功！");
                 }
                 return responseMsg;
