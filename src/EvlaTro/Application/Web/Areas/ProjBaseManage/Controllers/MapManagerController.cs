@@ -1096,37 +1096,37 @@ namespace EvlaTro.Application.Web.Areas.ProjBaseManage.Controllers
                             break;
                         case "sd":
                             {
-                                _mapManagerBll.GetExporTunnelList(queryJson);
+                                _mapManagerBll.GetExportTunnelList(queryJson);
                             }
                             break;
                         case "dk":
                             {
-                                _mapManagerBll.GetExporFerryList(queryJson);
+                                _mapManagerBll.GetExportFerryList(queryJson);
                             }
                             break;
                         case "xz":
                             {
-                                _mapManagerBll.GetExporXZList(queryJson);
+                                _mapManagerBll.GetExportXZList(queryJson);
                             }
                             break;
                         case "jzc":
                             {
-                                _mapManagerBll.GetExporJZCList(queryJson);
+                                _mapManagerBll.GetExportJZCList(queryJson);
                             }
                             break;
                         case "xzyh":
                             {
-                                _mapManagerBll.GetExporXZYHList(queryJson);
+                                _mapManagerBll.GetExportXZYHList(queryJson);
                             }
                             break;
                         case "zrc":
                             {
-                                _mapManagerBll.GetExporZRCList(queryJson);
+                                _mapManagerBll.GetExportZRCList(queryJson);
                             }
                             break;
                         case "lx":
                             {
-                                _mapManagerBll.GetExporLXList(queryJson);
+                                _mapManagerBll.GetExportLXList(queryJson);
                             }
                             break;
                         case "pjdk":
